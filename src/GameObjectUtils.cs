@@ -1,0 +1,32 @@
+using UnityEngine;
+
+using System.Collections;
+
+public class GameObjectUtils : MonoBehaviour
+{
+  public static GameObject findChildNamed(string name, GameObject current) {
+	  if (current.name == name) {
+	    return current;
+	  }
+	  
+	  for (int i = 0; i < current.transform.GetChildCount(); i++) {
+	    GameObject child = findChildNamed(name, current.transform.GetChild(i).gameObject);
+	    if (child != null) {
+	      return child;
+	    }
+	  }
+
+	  return null;
+  }	
+	
+  public static void findChildrenWithTag(string name, GameObject current, ArrayList list) {
+	  if (current.tag == name) {
+	    list.Add(current);
+	  }
+	  
+	  for (int i = 0; i < current.transform.GetChildCount(); i++) {
+	    findChildrenWithTag(name, current.transform.GetChild(i).gameObject, list);
+	  }
+  }
+  
+}

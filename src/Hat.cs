@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Hat : Accessory
+{
+	void Start()
+	{
+		isHat = true;
+		startPosition = gameObject.transform.position;
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using System.Collections;
+
+public static class WaitExtentions
+{
+	public static void WaitForSecondsAndRun<T>(this T gameObject, float duration, System.Action action) where T: MonoBehaviour
+	{
+		gameObject.StartCoroutine(WaitAndRunCoroutine(duration, action));
+	}
+
+	private static IEnumerator WaitAndRunCoroutine(float duration, System.Action action)
+    {
+		yield return new WaitForSeconds(duration);
+		action.Invoke();
+	}
+}
