@@ -1,0 +1,33 @@
+public enum ActiveTool
+{
+	kNoTool = 0,
+	COMB = 1,
+	CURL = 2,
+	STRAIGHTEN = 3,
+	FRIZZ = 4,
+	BLOWDRY = 5,
+	CUT = 6,
+	SHAMPOO = 7,
+	GROW = 8,
+	SHAVE = 9,
+	CAMERA = 10,
+	TOWEL = 11,
+	PAINT = 12,
+	SHOWER = 13,
+	RAZOR = 14,
+
+	kComb = COMB,
+	kCut = CUT,
+	kCurl = CURL,
+	kStraighten = STRAIGHTEN,
+	kFrizz = FRIZZ,
+	kBlowDry = BLOWDRY,
+	kShampoo = SHAMPOO,
+	kGrow = GROW,
+	kShave = SHAVE,
+	kCamera = CAMERA,
+	kTowel = TOWEL,
+	kColor = PAINT,
+	kShower = SHOWER,
+	kRazor = RAZOR
+}

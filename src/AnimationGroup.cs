@@ -1,0 +1,5 @@
+public enum AnimationGroup
+{
+	kAnimationGroupAlways,
+	kAnimationGroupBlowDry
+}

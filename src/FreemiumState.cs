@@ -1,0 +1,5 @@
+public enum FreemiumState
+{
+	Free,
+	Premium
+}

@@ -1,0 +1,4 @@
+public interface IFreemiumStateListener
+{
+	void OnFreemiumStateChange(FreemiumState state);
+}

@@ -1,0 +1,6 @@
+public enum TouchReceiver
+{
+	kTouchReceiverNone,
+	kTouchReceiverCharacter,
+	kTouchReceiverTable
+}

@@ -1,0 +1,6 @@
+public enum WallpaperState
+{
+	kNormal,
+	kWebcam,
+	kPhotoRoll
+}
