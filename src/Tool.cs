@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Tool : MonoBehaviour {
+	public ActiveTool toolId;
+	public bool InstantOn;
+	public bool hideToolMarker;
+}
