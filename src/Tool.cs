@@ -4,4 +4,13 @@ public class Tool : MonoBehaviour {
 	public ActiveTool toolId;
 	public bool InstantOn;
 	public bool hideToolMarker;
+	// The colour a paint can (toolId PAINT) paints with.
+	public Color paintColor = Color.white;
+
+	public void Select () {
+		SharedGameState.Instance.activeTool = toolId;
+		if (toolId == ActiveTool.PAINT) {
+			SharedGameState.Instance.activeColor = paintColor;
+		}
+	}
 }

@@ -35,6 +35,7 @@ public class TouchHandler : MonoBehaviour {
 		GameObject head = GameObject.Find ("HeadCollider");
 		ignoreRayCast.Add(head);
 		head.layer = 2;
+		interactiveTools.AddRange(GameObject.FindGameObjectsWithTag("InteractiveTools"));
 	}
 	
 	void OnEnable() {
