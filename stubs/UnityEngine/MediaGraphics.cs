@@ -1,0 +1,551 @@
+// Stand-in for the Unity engine (UnityEngine): renderers, materials, meshes and textures, with their data
+// kept as Unity keeps it (nothing is drawn), and PNG files written and read for real.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+
+    public class Renderer : Component
+    {
+        bool isOn = true;
+        Material[] mats = new Material[0];
+        public bool enabled { get => isOn; set => isOn = value; }
+        public bool castShadows = true;
+        public bool receiveShadows = true;
+
+        public Material sharedMaterial
+        {
+            get => mats.Length > 0 ? mats[0] : null;
+            set { var m = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1]; m[0] = value; mats = m; }
+        }
+        public Material[] sharedMaterials
+        {
+            get => (Material[])mats.Clone();
+            set => mats = value == null ? new Material[0] : (Material[])value.Clone();
+        }
+
+        // As Unity: the first get makes this renderer its own copy of the shared material.
+        public Material material
+        {
+            get { if (mats.Length == 0 || mats[0] == null) return null; OwnCopy(0); return mats[0]; }
+            set => sharedMaterial = value;
+        }
+        public Material[] materials
+        {
+            get { for (int i = 0; i < mats.Length; i++) if (mats[i] != null) OwnCopy(i); return (Material[])mats.Clone(); }
+            set => sharedMaterials = value;
+        }
+
+        void OwnCopy(int i)
+        {
+            if (mats[i].owner == this) return;
+            var m = (Material[])mats.Clone();
+            m[i] = new Material(mats[i]) { name = mats[i].name + " (Instance)", owner = this };
+            mats = m;
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+        public Transform[] bones = new Transform[0];
+        public SkinQuality quality;
+        public bool updateWhenOffscreen;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = new Vector3[0];
+        public float startWidth = 1, endWidth = 1;
+        public void SetVertexCount(int count) => Array.Resize(ref positions, Math.Max(0, count));
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
+        public Vector3 GetPosition(int index) => positions[index];
+        public int positionCount => positions.Length;
+    }
+
+    public class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> known = new Dictionary<string, Shader>();
+        public static Shader Find(string name)
+        {
+            if (!known.TryGetValue(name, out var s)) known[name] = s = new Shader { name = name };
+            return s;
+        }
+    }
+
+    public class Material : Object
+    {
+        internal Object owner;
+        // Replaced, never changed in place: a shallow copy (Instantiate) keeps its own values.
+        Dictionary<string, object> props = new Dictionary<string, object>();
+        public Shader shader;
+
+        public Material(Shader shader) { this.shader = shader; name = ""; }
+        public Material(Material source) { shader = source.shader; props = source.props; name = source.name; }
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+
+        void Set(string n, object v) => props = new Dictionary<string, object>(props) { [n] = v };
+        public void SetColor(string n, Color c) => Set(n, c);
+        public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
+        public void SetTexture(string n, Texture t) => Set(n, t);
+        public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? v as Texture : null;
+        public void SetFloat(string n, float f) => Set(n, f);
+        public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0f;
+        public void SetMatrix(string n, Matrix4x4 m) => Set(n, m);
+        public Matrix4x4 GetMatrix(string n) => props.TryGetValue(n, out var v) && v is Matrix4x4 m ? m : Matrix4x4.identity;
+        public bool SetPass(int pass) => true;
+    }
+
+    public struct BoneWeight
+    {
+        public float weight0;
+        public int boneIndex0;
+    }
+
+    public sealed class Mesh : Object
+    {
+        internal Object owner;
+        // Arrays are replaced, never changed in place: getters hand out copies, as Unity does.
+        Vector3[] verts = new Vector3[0], norms = new Vector3[0];
+        Vector2[] uvs = new Vector2[0];
+        Color[] cols = new Color[0];
+        BoneWeight[] weights = new BoneWeight[0];
+        Matrix4x4[] poses = new Matrix4x4[0];
+        int[][] subMeshes = { new int[0] };
+
+        public Mesh() { name = ""; }
+
+        public Bounds bounds { get; set; }
+        public int vertexCount => verts.Length;
+        public int subMeshCount => subMeshes.Length;
+
+        public Vector3[] vertices
+        {
+            get => (Vector3[])verts.Clone();
+            set
+            {
+                var v = value == null ? new Vector3[0] : (Vector3[])value.Clone();
+                if (subMeshes.Any(s => s.Any(i => i >= v.Length)))
+                {
+                    Debug.LogError("Mesh.vertices is too small. The supplied vertex array has less vertices than are referenced by the triangles array.");
+                    return;
+                }
+                if (v.Length != verts.Length)
+                {
+                    norms = Fit(norms, v.Length); uvs = Fit(uvs, v.Length); cols = Fit(cols, v.Length); weights = Fit(weights, v.Length);
+                }
+                verts = v;
+            }
+        }
+        static T[] Fit<T>(T[] a, int n) { if (a.Length == 0) return a; var r = (T[])a.Clone(); Array.Resize(ref r, n); return r; }
+
+        T[] Channel<T>(T[] value, string what)
+        {
+            var v = value == null ? new T[0] : (T[])value.Clone();
+            if (v.Length != 0 && v.Length != verts.Length)
+            {
+                Debug.LogError("Mesh." + what + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+                return null;
+            }
+            return v;
+        }
+        public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = Channel(value, "normals") ?? norms; }
+        public Vector2[] uv { get => (Vector2[])uvs.Clone(); set => uvs = Channel(value, "uv") ?? uvs; }
+        public Color[] colors { get => (Color[])cols.Clone(); set => cols = Channel(value, "colors") ?? cols; }
+        public Color32[] colors32
+        {
+            get => cols.Select(c => (Color32)c).ToArray();
+            set => cols = Channel(value?.Select(c => (Color)c).ToArray(), "colors32") ?? cols;
+        }
+        public BoneWeight[] boneWeights { get => (BoneWeight[])weights.Clone(); set => weights = Channel(value, "boneWeights") ?? weights; }
+        public Matrix4x4[] bindposes { get => (Matrix4x4[])poses.Clone(); set => poses = value == null ? new Matrix4x4[0] : (Matrix4x4[])value.Clone(); }
+
+        public int[] triangles
+        {
+            get => subMeshes.SelectMany(s => s).ToArray();
+            set { var t = Checked(value); if (t != null) subMeshes = new[] { t }; }
+        }
+        public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
+        public void SetTriangles(int[] triangles, int submesh)
+        {
+            var t = Checked(triangles);
+            if (t == null) return;
+            var s = (int[][])subMeshes.Clone();
+            if (submesh >= s.Length) Array.Resize(ref s, submesh + 1);
+            s[submesh] = t;
+            for (int i = 0; i < s.Length; i++) s[i] ??= new int[0];
+            subMeshes = s;
+        }
+        int[] Checked(int[] t)
+        {
+            t = t == null ? new int[0] : (int[])t.Clone();
+            if (t.Length % 3 != 0 || t.Any(i => i < 0 || i >= verts.Length))
+            {
+                Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
+                return null;
+            }
+            return t;
+        }
+
+        public void Clear()
+        {
+            verts = new Vector3[0]; norms = new Vector3[0]; uvs = new Vector2[0]; cols = new Color[0];
+            weights = new BoneWeight[0]; subMeshes = new[] { new int[0] }; bounds = default;
+        }
+
+        public void RecalculateBounds()
+        {
+            if (verts.Length == 0) { bounds = default; return; }
+            var b = new Bounds(verts[0], Vector3.zero);
+            foreach (var v in verts) b.Encapsulate(v);
+            bounds = b;
+        }
+
+        // Each vertex: the sum of its triangles' area-weighted normals, normalised.
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[verts.Length];
+            foreach (var s in subMeshes)
+                for (int i = 0; i + 2 < s.Length; i += 3)
+                {
+                    Vector3 f = Vector3.Cross(verts[s[i + 1]] - verts[s[i]], verts[s[i + 2]] - verts[s[i]]);
+                    n[s[i]] += f; n[s[i + 1]] += f; n[s[i + 2]] += f;
+                }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            norms = n;
+        }
+
+        public void Optimize() { }
+
+        internal Mesh Copy() => new Mesh
+        {
+            verts = verts, norms = norms, uvs = uvs, cols = cols, weights = weights, poses = poses,
+            subMeshes = subMeshes, bounds = bounds, name = name + " Instance",
+        };
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+
+        // As Unity: the first get gives this filter its own copy of the shared mesh (or a new one).
+        public Mesh mesh
+        {
+            get
+            {
+                if (sharedMesh == null) sharedMesh = new Mesh { owner = this };
+                else if (sharedMesh.owner != this) { var m = sharedMesh.Copy(); m.owner = this; sharedMesh = m; }
+                return sharedMesh;
+            }
+            set => sharedMesh = value;
+        }
+    }
+
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, Default = 7 }
+    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
+
+    public class Texture : Object
+    {
+        public virtual int width => 0;
+        public virtual int height => 0;
+    }
+
+    public class Texture2D : Texture
+    {
+        int w, h;
+        Color32[] px;
+        public TextureFormat format { get; private set; }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        {
+            w = Math.Max(0, width); h = Math.Max(0, height); this.format = format;
+            px = Enumerable.Repeat(new Color32(255, 255, 255, 255), w * h).ToArray();
+            name = "";
+        }
+
+        public override int width => w;
+        public override int height => h;
+        bool HasAlpha => format != TextureFormat.RGB24 && format != TextureFormat.RGB565;
+
+        // Row 0 is the bottom row, as in Unity; coordinates outside repeat.
+        int Index(int x, int y) => ((y % h + h) % h) * w + ((x % w + w) % w);
+        Color32 Stored(Color32 c) { if (!HasAlpha) c.a = 255; return c; }
+
+        public Color GetPixel(int x, int y) => w == 0 || h == 0 ? Color.clear : (Color)px[Index(x, y)];
+        public void SetPixel(int x, int y, Color color) { if (w > 0 && h > 0) px[Index(x, y)] = Stored(color); }
+        public Color[] GetPixels() => px.Select(c => (Color)c).ToArray();
+        public void SetPixels(Color[] colors) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Stored(colors[i]); }
+        public Color32[] GetPixels32() => (Color32[])px.Clone();
+        public void SetPixels32(Color32[] colors) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Stored(colors[i]); }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+        public bool Resize(int width, int height) { w = width; h = height; px = new Color32[w * h]; return true; }
+
+        // From RenderTexture.active, or the screen (black: nothing is drawn) when none is active.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var rt = RenderTexture.active;
+            int sw = rt != null ? rt.width : Screen.width, sh = rt != null ? rt.height : Screen.height;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
+                    if (sx < 0 || sy < 0 || sx >= sw || sy >= sh || dx < 0 || dy < 0 || dx >= w || dy >= h) continue;
+                    px[dy * w + dx] = Stored(rt != null ? rt.Pixel(sx, sy) : new Color32(0, 0, 0, 255));
+                }
+        }
+
+        public byte[] EncodeToPNG() => Png.Encode(w, h, px, HasAlpha);
+
+        // PNG files are decoded (8- and 16-bit grey, RGB, palette, grey+alpha, RGBA; not interlaced);
+        // other PNGs and JPEGs give their size with blank pixels.
+        public bool LoadImage(byte[] data)
+        {
+            if (!Png.Decode(data, out int nw, out int nh, out var pixels, out bool alpha)) return false;
+            w = nw; h = nh;
+            px = pixels ?? new Color32[w * h];
+            format = alpha ? TextureFormat.ARGB32 : TextureFormat.RGB24;
+            return true;
+        }
+    }
+
+    static class Png
+    {
+        static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+        static uint[] crcTable;
+
+        static uint Crc(byte[] data, int start, int count)
+        {
+            if (crcTable == null)
+            {
+                crcTable = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                    crcTable[n] = c;
+                }
+            }
+            uint crc = 0xFFFFFFFFu;
+            for (int i = start; i < start + count; i++) crc = crcTable[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
+            return crc ^ 0xFFFFFFFFu;
+        }
+
+        static void BigEndian(Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
+        static uint ReadBE(byte[] b, int at) => (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]);
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var buf = new byte[4 + data.Length];
+            for (int i = 0; i < 4; i++) buf[i] = (byte)type[i];
+            Array.Copy(data, 0, buf, 4, data.Length);
+            BigEndian(s, (uint)data.Length);
+            s.Write(buf, 0, buf.Length);
+            BigEndian(s, Crc(buf, 0, buf.Length));
+        }
+
+        // Rows top first (Unity keeps the bottom row first), filter 0, zlib-compressed.
+        internal static byte[] Encode(int w, int h, Color32[] px, bool alpha)
+        {
+            int bpp = alpha ? 4 : 3;
+            var raw = new byte[h * (1 + w * bpp)];
+            int k = 0;
+            for (int y = h - 1; y >= 0; y--)
+            {
+                raw[k++] = 0;
+                for (int x = 0; x < w; x++)
+                {
+                    var c = px[y * w + x];
+                    raw[k++] = c.r; raw[k++] = c.g; raw[k++] = c.b;
+                    if (alpha) raw[k++] = c.a;
+                }
+            }
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
+            var ihdr = new MemoryStream();
+            BigEndian(ihdr, (uint)w); BigEndian(ihdr, (uint)h);
+            ihdr.Write(new byte[] { 8, (byte)(alpha ? 6 : 2), 0, 0, 0 }, 0, 5);
+            var o = new MemoryStream();
+            o.Write(Signature, 0, 8);
+            Chunk(o, "IHDR", ihdr.ToArray());
+            Chunk(o, "IDAT", z.ToArray());
+            Chunk(o, "IEND", new byte[0]);
+            return o.ToArray();
+        }
+
+        internal static bool Decode(byte[] d, out int w, out int h, out Color32[] px, out bool alpha)
+        {
+            w = h = 0; px = null; alpha = false;
+            if (d == null || d.Length < 8) return false;
+            if (d[0] == 0xFF && d[1] == 0xD8) return JpegSize(d, out w, out h);
+            if (!d.Take(8).SequenceEqual(Signature)) return false;
+            int depth = 0, type = 0, interlace = 0;
+            byte[] palette = null, trns = null;
+            var idat = new MemoryStream();
+            for (int at = 8; at + 8 <= d.Length;)
+            {
+                int len = (int)ReadBE(d, at);
+                string t = System.Text.Encoding.ASCII.GetString(d, at + 4, 4);
+                if (len < 0 || at + 12 + len > d.Length) break;
+                int data = at + 8;
+                if (t == "IHDR") { w = (int)ReadBE(d, data); h = (int)ReadBE(d, data + 4); depth = d[data + 8]; type = d[data + 9]; interlace = d[data + 12]; }
+                else if (t == "PLTE") palette = d.Skip(data).Take(len).ToArray();
+                else if (t == "tRNS") trns = d.Skip(data).Take(len).ToArray();
+                else if (t == "IDAT") idat.Write(d, data, len);
+                else if (t == "IEND") break;
+                at += 12 + len;
+            }
+            if (w <= 0 || h <= 0) return false;
+            alpha = type == 4 || type == 6 || trns != null;
+            int channels = type switch { 0 => 1, 2 => 3, 3 => 1, 4 => 2, 6 => 4, _ => 0 };
+            bool supported = channels > 0 && interlace == 0 && (depth == 8 || (depth == 16 && type != 3));
+            if (!supported) return true;
+            int bytesPerSample = depth / 8, bpp = channels * bytesPerSample, stride = w * bpp;
+            byte[] raw;
+            try
+            {
+                var outS = new MemoryStream();
+                idat.Position = 0;
+                using (var zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(outS);
+                raw = outS.ToArray();
+            }
+            catch (InvalidDataException) { return true; }
+            if (raw.Length < h * (stride + 1)) return true;
+            var cur = new byte[stride];
+            var prev = new byte[stride];
+            px = new Color32[w * h];
+            for (int row = 0; row < h; row++)
+            {
+                int f = raw[row * (stride + 1)];
+                Array.Copy(raw, row * (stride + 1) + 1, cur, 0, stride);
+                for (int i = 0; i < stride; i++)
+                {
+                    int a = i >= bpp ? cur[i - bpp] : 0, b = prev[i], c = i >= bpp ? prev[i - bpp] : 0;
+                    int add = f switch { 1 => a, 2 => b, 3 => (a + b) / 2, 4 => Paeth(a, b, c), _ => 0 };
+                    cur[i] = (byte)(cur[i] + add);
+                }
+                int y = h - 1 - row;
+                for (int x = 0; x < w; x++)
+                {
+                    int p = x * bpp;
+                    byte S(int ch) => cur[p + ch * bytesPerSample];
+                    Color32 col;
+                    switch (type)
+                    {
+                        case 0: col = new Color32(S(0), S(0), S(0), 255); break;
+                        case 2: col = new Color32(S(0), S(1), S(2), 255); break;
+                        case 3:
+                            int e = S(0);
+                            col = palette != null && e * 3 + 2 < palette.Length
+                                ? new Color32(palette[e * 3], palette[e * 3 + 1], palette[e * 3 + 2], trns != null && e < trns.Length ? trns[e] : (byte)255)
+                                : new Color32(0, 0, 0, 255);
+                            break;
+                        case 4: col = new Color32(S(0), S(0), S(0), S(1)); break;
+                        default: col = new Color32(S(0), S(1), S(2), S(3)); break;
+                    }
+                    px[y * w + x] = col;
+                }
+                var tmp = prev; prev = cur; cur = tmp;
+            }
+            return true;
+        }
+
+        static int Paeth(int a, int b, int c)
+        {
+            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+            return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
+        }
+
+        static bool JpegSize(byte[] d, out int w, out int h)
+        {
+            w = h = 0;
+            for (int at = 2; at + 9 < d.Length;)
+            {
+                if (d[at] != 0xFF) return false;
+                int marker = d[at + 1];
+                if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7)) { at += 2; continue; }
+                int len = d[at + 2] << 8 | d[at + 3];
+                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                {
+                    h = d[at + 5] << 8 | d[at + 6];
+                    w = d[at + 7] << 8 | d[at + 8];
+                    return w > 0 && h > 0;
+                }
+                at += 2 + len;
+            }
+            return false;
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        static readonly List<RenderTexture> free = new List<RenderTexture>();
+        public static RenderTexture active;
+
+        int w, h;
+        Color32[] px;
+        public int depth;
+        public RenderTextureFormat format;
+
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            w = width; h = height; this.depth = depth; this.format = format; name = "";
+        }
+
+        public override int width => w;
+        public override int height => h;
+
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0,
+            RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
+        {
+            var t = free.FirstOrDefault(r => r && r.w == width && r.h == height && r.depth == depthBuffer && r.format == format);
+            if (t != null) { free.Remove(t); return t; }
+            return new RenderTexture(width, height, depthBuffer, format);
+        }
+        public static void ReleaseTemporary(RenderTexture temp) { if (temp && !free.Contains(temp)) free.Add(temp); }
+
+        internal void Fill(Color c)
+        {
+            px ??= new Color32[w * h];
+            Color32 v = c;
+            for (int i = 0; i < px.Length; i++) px[i] = v;
+        }
+        internal Color32 Pixel(int x, int y) => px == null ? new Color32(0, 0, 0, 0) : px[y * w + x];
+        internal static void ResetAll() { free.Clear(); active = null; }
+    }
+
+    public struct WebCamDevice
+    {
+        public string name { get; internal set; }
+        public bool isFrontFacing { get; internal set; }
+    }
+
+    // There is no camera on this machine: no devices, and Play never starts one.
+    public class WebCamTexture : Texture
+    {
+        public WebCamTexture() { name = ""; }
+        public WebCamTexture(int requestedWidth, int requestedHeight) : this() { }
+        public static WebCamDevice[] devices => new WebCamDevice[0];
+        public string deviceName = "";
+        public bool isPlaying { get; private set; }
+        public int videoRotationAngle => 0;
+        public override int width => 16;
+        public override int height => 16;
+        public void Play() { }
+        public void Stop() => isPlaying = false;
+    }
+}
