@@ -358,6 +358,7 @@ namespace UnityEngine
 
         public void Play()
         {
+            if (playing && startClock == Time.time) return;
             playing = true;
             startClock = Time.time;
             Engine.Log("particles: " + gameObject.name);
