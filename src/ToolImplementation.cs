@@ -8,4 +8,8 @@ public abstract class ToolImplementation {
 	public virtual void SetActive (bool active) { }
 	public virtual void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) { }
 	public void PlayIdleAnimation () { }
+
+	protected float mouseDistance (Vector3 mousePosition, Vector3 previousMousePosition) {
+		return Vector2.Distance(mousePosition, previousMousePosition);
+	}
 }

@@ -103,8 +103,9 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (this is MonoBehaviour mb && go != null && go.activeInHierarchy && mb.awoken)
-                    Engine.Invoke(mb, value ? "OnEnable" : "OnDisable");
+                if (go == null || !go.activeInHierarchy || go.isAsset) return;
+                if (this is MonoBehaviour mb) { if (mb.awoken) Engine.Invoke(mb, value ? "OnEnable" : "OnDisable"); }
+                else if (value) EngineOnEnable();
             }
         }
         public bool isActiveAndEnabled => enabled && go != null && go.activeInHierarchy;

@@ -42,7 +42,7 @@ namespace UnityEngine
             objects.Clear(); destroyQueue.Clear(); assets.Clear(); scenes.Clear(); sceneOrder.Clear();
             pendingScene = null; pendingOp = null; pending = null; activeScene = default;
             LogLines.Clear(); QuitRequested = false;
-            Time.Reset(); Input.Reset();
+            Time.Reset(); Input.Reset(); MediaFrame.Reset();
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Application.temporaryCachePath = Path.Combine(dataFolder, "cache");
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -85,6 +85,7 @@ namespace UnityEngine
             foreach (var mb in Behaviours()) RunInvokes(mb);
             foreach (var mb in Behaviours()) RunCoroutines(mb, false);
             foreach (var mb in Behaviours()) if (Running(mb) && mb.started) Invoke(mb, "LateUpdate");
+            MediaFrame.AfterLateUpdate();
             foreach (var mb in Behaviours()) if (Running(mb)) Invoke(mb, "OnGUI");
             GUI.ClickedLabel = null;
             foreach (var mb in Behaviours()) RunCoroutines(mb, true);
@@ -190,7 +191,9 @@ namespace UnityEngine
 
         static void Wake(Component c)
         {
-            if (c.destroyed || !(c is MonoBehaviour mb) || mb.awoken || c.go.isAsset || !c.go.activeInHierarchy) return;
+            if (c.destroyed || c.go.isAsset || !c.go.activeInHierarchy) return;
+            if (!(c is MonoBehaviour mb)) { if (!(c is Behaviour b) || b.enabled) c.EngineOnEnable(); return; }
+            if (mb.awoken) return;
             mb.awoken = true;
             Invoke(mb, "Awake");
             if (mb.enabled && !mb.destroyed && mb.go.activeInHierarchy) Invoke(mb, "OnEnable");
@@ -202,6 +205,9 @@ namespace UnityEngine
             foreach (var t in go.transform.AllDescendants().ToList())
             {
                 if (t.gameObject != go && !t.gameObject.activeSelf) continue;
+                if (nowActive)
+                    foreach (var c in t.gameObject.components.Where(c => !(c is MonoBehaviour)).ToList())
+                        if (pending != null) pending.Add(c); else Wake(c);
                 foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (nowActive)

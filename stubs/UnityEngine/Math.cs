@@ -192,35 +192,42 @@ namespace UnityEngine
 
     public struct Matrix4x4
     {
-        // row-major m[row, col]
+        // row-major m[row * 4 + col]; a write copies the array, so copies of a matrix never share it
         float[] m;
+        Matrix4x4(float[] values) { m = values; }
         float[] M => m ??= new float[16];
-        public float this[int row, int col] { get => M[row * 4 + col]; set => M[row * 4 + col] = value; }
+        public float this[int row, int col]
+        {
+            get => M[row * 4 + col];
+            set { m = (float[])M.Clone(); m[row * 4 + col] = value; }
+        }
 
         public static Matrix4x4 identity
         {
-            get { var r = new Matrix4x4(); r[0, 0] = r[1, 1] = r[2, 2] = r[3, 3] = 1; return r; }
+            get { var r = new float[16]; r[0] = r[5] = r[10] = r[15] = 1; return new Matrix4x4(r); }
         }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
-            var r = identity;
+            var r = new float[16];
             Vector3 cx = q * new Vector3(s.x, 0, 0), cy = q * new Vector3(0, s.y, 0), cz = q * new Vector3(0, 0, s.z);
-            for (int i = 0; i < 3; i++) { r[i, 0] = cx[i]; r[i, 1] = cy[i]; r[i, 2] = cz[i]; r[i, 3] = pos[i]; }
-            return r;
+            for (int i = 0; i < 3; i++) { r[i * 4] = cx[i]; r[i * 4 + 1] = cy[i]; r[i * 4 + 2] = cz[i]; r[i * 4 + 3] = pos[i]; }
+            r[15] = 1;
+            return new Matrix4x4(r);
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
-            var r = new Matrix4x4();
+            var r = new float[16];
+            float[] x = a.M, y = b.M;
             for (int i = 0; i < 4; i++)
                 for (int j = 0; j < 4; j++)
                 {
                     float s = 0;
-                    for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j];
-                    r[i, j] = s;
+                    for (int k = 0; k < 4; k++) s += x[i * 4 + k] * y[k * 4 + j];
+                    r[i * 4 + j] = s;
                 }
-            return r;
+            return new Matrix4x4(r);
         }
 
         public Vector3 MultiplyPoint(Vector3 p)
@@ -256,9 +263,9 @@ namespace UnityEngine
                     for (int r = 0; r < 4; r++)
                         if (r != c) { double f = a[r, c]; for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j]; }
                 }
-                var res = new Matrix4x4();
-                for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) res[i, j] = (float)a[i, j + 4];
-                return res;
+                var res = new float[16];
+                for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) res[i * 4 + j] = (float)a[i, j + 4];
+                return new Matrix4x4(res);
             }
         }
     }
@@ -375,6 +382,7 @@ namespace UnityEngine
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
         public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
