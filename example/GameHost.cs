@@ -37,6 +37,9 @@ namespace Example
             typeof(SharedGameState).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             Engine.Build<object>(() => { Prefabs.RegisterAll(); return null; });
             Scenes.RegisterAll();
+            var watcher = new GameObject("HostScreenWatcher");
+            UnityEngine.Object.DontDestroyOnLoad(watcher);
+            watcher.AddComponent<ScreenWatcher>();
         }
 
         public void Print(string line)
@@ -70,6 +73,12 @@ namespace Example
             string line = Strip(commandLine);
             if (line == "") return;
             Print("> " + line);
+            try { Command(line); }
+            catch (Exception e) { Print("error: " + e.GetType().Name + ": " + e.Message); }
+        }
+
+        void Command(string line)
+        {
             var a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             string arg = a.Length > 1 ? line.Substring(a[0].Length).Trim() : null;
             switch (a[0].ToLowerInvariant())
@@ -159,6 +168,11 @@ namespace Example
         {
             var p = ScreenPoint(target);
             if (p == null) Print("error: unknown target " + target);
+            else if (p.Value.x < 0 || p.Value.y < 0 || p.Value.x > Screen.width || p.Value.y > Screen.height)
+            {
+                Print("error: " + target + " is off the screen at " + Xy(p));
+                return null;
+            }
             return p;
         }
 
@@ -188,6 +202,10 @@ namespace Example
             return p.z <= 0 ? (Vector2?)null : new Vector2(p.x, p.y);
         }
 
+        // ActiveTool's own name (not one of the k-names that share its value).
+        public static string ToolName(ActiveTool t) =>
+            Enum.GetNames(typeof(ActiveTool)).FirstOrDefault(n => (n == "kNoTool" || !n.StartsWith("k")) && Enum.Parse<ActiveTool>(n) == t) ?? t.ToString();
+
         static string Xy(Vector2? p) => p is Vector2 v ? string.Format(CultureInfo.InvariantCulture, "({0:F0},{1:F0})", v.x, v.y) : "(off screen)";
         static string Hex(Color32 c) => $"#{c.r:X2}{c.g:X2}{c.b:X2}";
 
@@ -195,7 +213,7 @@ namespace Example
         {
             var s = SharedGameState.Instance;
             Print("scene: " + SceneManager.GetActiveScene().name);
-            Print($"state: tool {s.activeTool}, model {s.currentModel}, haircut {s.currentHaircut}, {s.FreemiumState}");
+            Print($"state: tool {ToolName(s.activeTool)}, model {s.currentModel}, haircut {s.currentHaircut}, {s.FreemiumState}");
             Print("news panel: " + (MelreDor.Controller.Instance.IsGUIShowing ? "shown" : "hidden"));
             var shop = UnityEngine.Object.FindObjectOfType<Shop>();
             if (shop == null) Print("shop: none");
@@ -208,6 +226,17 @@ namespace Example
                 Print("message: " + (m.gameObject.activeInHierarchy ? "\"" + m.Title.text + "\" \"" + m.Body.text + "\"" : "hidden"));
                 var gate = shop.ParentalLock;
                 Print("gate: " + (gate.gameObject.activeInHierarchy ? gate.CurrentState + " \"" + gate.GetComponentInChildren<Text>()?.text + "\"" : "hidden"));
+            }
+            Print("gui shown: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<GUITexture>().Where(g => g.color.a >= 0.5f).Select(g => g.name)));
+            var photos = UnityEngine.Object.FindObjectOfType<PhotoRenderer>()?.photoFrames.Where(f => f.activeInHierarchy).ToList();
+            if (photos != null)
+                Print("photos: " + string.Join(", ", photos.Select(f => f.name + (f.GetComponent<Collider>().enabled ? "" : " (not touchable yet)"))));
+            var table = UnityEngine.Object.FindObjectOfType<ToolsTable>();
+            if (table != null)
+            {
+                float x = table.cameraHolder.transform.position.x;
+                var page = table.GetComponentsInChildren<ToolGroup>().OrderBy(g => Math.Abs(g.transform.position.x - x)).FirstOrDefault();
+                Print(string.Format(CultureInfo.InvariantCulture, "table: {0} (camera at x {1:F2})", page?.name, x));
             }
             var accessories = UnityEngine.Object.FindObjectOfType<Accessories>();
             if (accessories != null)
@@ -228,9 +257,45 @@ namespace Example
                     ? ScreenPoint(line.transform.TransformPoint(line.m_Points[line.m_Points.Length - 1].position)) : null;
                 Print(string.Format(CultureInfo.InvariantCulture,
                     "{0}: length {1:F2} curl {2:F2} frizz {3:F2} wet {4:F2} shampoo {5:F2} shaved {6} colour {7}..{8} root {9} tip {10}",
-                    h.name, h.length, h.curlFactor, h.frizzFactor, h.wetFactor, h.shampooFactor, h.isShaved ? "yes" : "no",
+                    h.name, h.length, h.curlFactor, h.frizzFactor, h.wetFactor, h.shampooFactor, h.isShaved ? "yes " + h.shaveFactor.ToString("F2", CultureInfo.InvariantCulture) : "no",
                     Hex(h.baseColor), Hex(h.tipColor), Xy(ScreenPoint(h.transform.position)), Xy(tip)));
             }
+        }
+    }
+
+    // What a person sees that the engine does not log: the full-screen fades and flashes that FullscreenQuad
+    // draws (its material's colour, as the last frame left it).
+    public class ScreenWatcher : MonoBehaviour
+    {
+        static readonly FieldInfo quad = typeof(FullscreenQuad).GetField("m_Material", BindingFlags.NonPublic | BindingFlags.Static);
+        string state = "clear";
+
+        void Update()
+        {
+            var c = (quad?.GetValue(null) as Material)?.color ?? Color.clear;
+            string colour = c.r > 0.9f && c.g > 0.9f && c.b > 0.9f ? "white" : c.r < 0.1f && c.g < 0.1f && c.b < 0.1f ? "black" : "colour";
+            string now = c.a >= 0.99f ? "covered " + colour : c.a <= 0.02f ? "clear" : state == "clear" || state.StartsWith("covered") ? "fading " + colour : state;
+            if (now != state) Engine.Log("screen: " + now);
+            state = now;
+        }
+    }
+
+    // On the start screen's photo camera: says which customer it rendered into which photo frame, once each.
+    public class PhotoLog : MonoBehaviour
+    {
+        GameObject last;
+
+        void OnPostRender()
+        {
+            var texture = GetComponent<Camera>().targetTexture;
+            var frames = FindObjectOfType<PhotoRenderer>()?.photoFrames ?? new GameObject[0];
+            var frame = frames.FirstOrDefault(f => f.GetComponent<CharacterPhoto>().photo.GetComponent<Renderer>().sharedMaterial?.mainTexture == texture);
+            foreach (Transform t in transform.parent)
+                if (t != transform && t.gameObject != last && t.gameObject.activeInHierarchy && texture != null)
+                {
+                    last = t.gameObject;
+                    Engine.Log("photo: rendered " + t.name + " into " + (frame != null ? frame.name : "a photo"));
+                }
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Example
             for (int j = 0; j < mustache; j++)
             {
                 float x = Lerp(-0.08f, 0.08f, j, mustache);
-                list.Add(new Strand { Name = $"mustache_{j + 1:00}", Tag = "Mustache", Width = 0.015f, Angle = (x < 0 ? 250 : 290) - 90, Root = new Vector3(x, -0.1f, 0.12f) });
+                list.Add(new Strand { Name = $"mustache_{j + 1:00}", Tag = "Mustache", Width = 0.015f, Angle = (x < 0 ? 250 : 290) - 90, Root = new Vector3(x, -0.13f, 0.12f) });
             }
             return list.ToArray();
         }

@@ -65,6 +65,7 @@ namespace Example
             // the photos are rendered far away, one by one, by a camera of their own
             var node = Obj("RenderNode").At(100, 0, 0);
             var renderCamera = Obj("RenderCamera", node).Local(0, 2f, 1.6f).Turn(0, 180, 0).With<Camera>(c => c.enabled = false);
+            renderCamera.gameObject.With<PhotoLog>();
             var frames = new List<GameObject>();
             void Frame(string name, string model, string haircut, FreemiumState state, float x, float y, float size)
             {
@@ -213,7 +214,7 @@ namespace Example
             // what belongs to the customer and the screen moves with the camera
             Obj("UseToolCollider", holder).At(0, 1.9f, -0.5f).Tag("Untagged", 10).Box(6, 2.2f);
             Obj("HeadCollider", holder).At(0, 2f, 0).Box(0.7f, 0.7f);
-            Obj("FaceCollider", holder).At(0, 1.92f, 0).Box(0.45f, 0.4f);
+            Obj("FaceCollider", holder).At(0, 1.98f, 0).Box(0.45f, 0.4f);
             Obj("HatsCollider", holder).At(0, 2.4f, 0).Box(0.7f, 0.3f);
             Obj("NeckCollider", holder).At(0, 1.5f, 0).Box(0.3f, 0.3f);
             var markers = new GameObject[7];
@@ -253,7 +254,7 @@ namespace Example
             {
                 var p = Obj(name, table).At(x, 0, 0);
                 p.With<ToolGroup>(g => { g.cameraPosition.freeState = free; g.cameraPosition.premiumState = premium; g.premiumOnly = premiumOnly; });
-                planes.Add(Obj(name + "Table", p).At(x, 0.7f, 0).Tag("ToolsTable").Solid(3.6f, 0.6f, Wood));
+                planes.Add(Obj(name + "Table", p).At(x, 0.65f, 0).Tag("ToolsTable").Solid(3.6f, 0.7f, Wood));
                 return p;
             }
             Tool T(string name, GameObject page, float dx, ActiveTool id, Color c, float w = 0.5f) =>
