@@ -33,8 +33,9 @@ namespace Example
             Engine.Reset(dataFolder);
             current = this;
             UnityEngine.Random.InitState(seed);
-            // a new run of the game starts with a new SharedGameState, as a new process would
+            // a new run of the game starts with a new SharedGameState and a new fade material, as a new process would
             typeof(SharedGameState).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+            typeof(FullscreenQuad).GetField("m_Material", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             Engine.Build<object>(() => { Prefabs.RegisterAll(); return null; });
             Scenes.RegisterAll();
             var watcher = new GameObject("HostScreenWatcher");
@@ -44,7 +45,7 @@ namespace Example
 
         public void Print(string line)
         {
-            string text = string.Format(CultureInfo.InvariantCulture, "[{0,7:F2}] {1}", Time.time, line);
+            string text = string.Format(CultureInfo.InvariantCulture, "[{0,6:F2}] {1}", Time.time, line);
             Lines.Add(text);
             writer?.WriteLine(text);
             Output?.Invoke(text);

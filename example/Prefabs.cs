@@ -19,6 +19,8 @@ namespace Example
             public Vector3 Root;
             public float Angle, Width;
             public bool Back;
+            // World down (for hair that hangs) in the strand's own space.
+            public Vector2 Down => new Vector2(-Mathf.Sin(Angle * Mathf.Deg2Rad), -Mathf.Cos(Angle * Mathf.Deg2Rad));
         }
 
         public static readonly Dictionary<string, Strand[]> Models = new Dictionary<string, Strand[]>

@@ -1,15 +1,21 @@
 // The scenes, built in code in their plainest form: the objects src/ finds by name and tag, with the
-// components and inspector wiring their scripts need. Screen 1024x768.
+// components and inspector wiring their scripts need. Screen 1024x768; screen points (x,y) from the bottom left.
 //
-// StartScreen: camera at (0,0,-5) looking +z. Free photo frames PhotoAnton/PhotoHavanna/PhotoMac in a row at
-// y 0.8; premium frames PhotoAnton/PhotoHavanna/PhotoMac (y 1.4) and PhotoAnton2/PhotoHavanna2/PhotoMac2
-// (y -0.5); PlayButton at the bottom middle, BackButton bottom right, the home button top left.
+// StartScreen: camera at (0,0,-5) looking +z; the camera group's animations do not move it, so the play
+// button and the photos share one view. PlayButton (512,118), BackButton (951,51), home button (72,699).
+// Free photo frames PhotoAnton (193,490), PhotoHavanna (512,490), PhotoMac (831,490); premium frames
+// PhotoAnton/PhotoHavanna/PhotoMac at y 570 and PhotoAnton2/PhotoHavanna2/PhotoMac2 at y 317.
 //
-// Salon: the camera sits in CameraHolder at (page x, 1.6, 2.3) looking -z (so world +x is screen left); the
-// customer is parented to the holder (SetupScene), head at (0, 2.0, 0), with the colliders and HUD buttons
-// that move with the camera. ToolsTable pages (ToolGroup, x = camera x of the page), screen left to right:
-// WashPage +3.6, CutPage 0 (the start), PhotoPage -3.6, StylePage -7.2, AccessoryPage -10.8, and premium only
-// PaintPage -14.4, ExtraPage -18. Tools lie on the table at y 0.8, z 0.3 (the lower sixth of the screen).
+// Salon: the camera sits in CameraHolder at (page x, 1.6, 2.3) looking -z (world +x is screen left); the
+// customer is parented to the holder (SetupScene) with the colliders and HUD that move with the camera:
+// head (512,500), FaceCollider (512,494), HatsCollider (512,615), NeckCollider (512,355), UseToolCollider
+// (layer 10) behind the customer over screen y 194..716, SelectCharacterButton (80,688). ToolsTable pages
+// (ToolGroup; the page's x is the camera's x there), screen left to right: WashPage +3.6 (Shampoo, Towel,
+// Blowdryer; the Shower hangs at (80,351)), CutPage 0, the start (Comb, Scissors, Shaver, Grow), PhotoPage
+// -3.6 (Wallpaper, Camera), StylePage -7.2 (Curler, Straightener, Crimper), AccessoryPage -10.8 (AccessoryBox
+// with Clip, Glasses, Hat), and premium only PaintPage -14.4 (PaintRed .. PaintPurple) and ExtraPage -18
+// (Razor). Tools lie at y 118 (four at x 113, 379, 645, 911; three at 246, 512, 778); a swipe on the table
+// below them (y 30) turns the page.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
