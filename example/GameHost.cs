@@ -61,7 +61,7 @@ namespace Example
         public void Run(IEnumerable<string> lines)
         {
             var list = lines.Select(Strip).Where(l => l != "").ToList();
-            if (list.Count == 0 || !list[0].StartsWith("scene ")) Execute("scene StartScreen");
+            if (list.Count == 0 || !list[0].Split(' ')[0].Equals("scene", StringComparison.OrdinalIgnoreCase)) Execute("scene StartScreen");
             foreach (var line in list)
             {
                 if (Engine.QuitRequested) { Print("host: the application quit, the script stops"); break; }
