@@ -23,6 +23,8 @@ public class Hair : MonoBehaviour {
 	const float kDryStep = 0.05f;
 	// below this the strand no longer drips
 	const float kDripWetness = 0.15f;
+	// stubble frames, from fresh (shaveFactor 0) to smooth (shaveFactor 1), as ToolRazor uses them
+	const int kShavedFrames = 8;
 
 	public CustomLineRenderer customLineRenderer;
 	public Vector2[] p = new Vector2[4];
@@ -221,7 +223,7 @@ public class Hair : MonoBehaviour {
 
 		if (isShaved) {
 			customLineRenderer.width = baseWidth;
-			customLineRenderer.SetShavedFrame(Mathf.Clamp((int)(Mathf.Clamp01(shaveFactor) * 31.0f), 0, 31));
+			customLineRenderer.SetShavedFrame(Mathf.Min((int)(Mathf.Clamp01(shaveFactor) * kShavedFrames), kShavedFrames - 1));
 			return;
 		}
 
