@@ -1,4 +1,39 @@
 using UnityEngine;
 
 public class ToolCurl : ToolCurlStraightenFrizz {
+
+	public ToolCurl () {
+	}
+
+	public override void Initialize () {
+		base.Initialize ();
+	}
+
+	public override void SetActive (bool active) {
+		base.SetActive (active);
+	}
+
+	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
+		for (int i = 0; i < room.hairCount; i++) {
+			Curl (mousePosition, room.hairs[i], dt);
+		}
+
+		room.toolSounds.PlayCurl ();
+		base.Action (mousePosition, previousMousePosition, dt);
+	}
+
+	private void Curl (Vector3 mousePosition, Hair hair, float dt) {
+		if (!IsNearFinger (mousePosition, hair)) {
+			return;
+		}
+
+		if (hair.curlFactor < maxFactor) {
+			hair.curlFactor += 0.6f * dt;
+			if (hair.curlFactor > maxFactor) {
+				hair.curlFactor = maxFactor;
+			}
+		}
+
+		hair.updateCurlFactor ();
+	}
 }

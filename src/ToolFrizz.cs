@@ -1,4 +1,39 @@
 using UnityEngine;
 
 public class ToolFrizz : ToolCurlStraightenFrizz {
+
+	public ToolFrizz () {
+	}
+
+	public override void Initialize () {
+		base.Initialize ();
+	}
+
+	public override void SetActive (bool active) {
+		base.SetActive (active);
+	}
+
+	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
+		for (int i = 0; i < room.hairCount; i++) {
+			Frizz (mousePosition, room.hairs[i], dt);
+		}
+
+		room.toolSounds.PlayFrizz ();
+		base.Action (mousePosition, previousMousePosition, dt);
+	}
+
+	private void Frizz (Vector3 mousePosition, Hair hair, float dt) {
+		if (!IsNearFinger (mousePosition, hair)) {
+			return;
+		}
+
+		if (hair.frizzFactor < maxFactor) {
+			hair.frizzFactor += 0.6f * dt;
+			if (hair.frizzFactor > maxFactor) {
+				hair.frizzFactor = maxFactor;
+			}
+		}
+
+		hair.updateCurlFactor ();
+	}
 }
