@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /* The shower head in the salon: follows the finger while the shower tool is used,
- * runs its water (a ParticleSystem below it, if it has one) and goes back to its place when put away. */
+ * runs its water (a ParticleSystem on it or below it, if it has one) and goes back to its place when put away. */
 public class ShowerHandle : MonoBehaviour {
 
 	private Vector3 startPosition;
@@ -12,8 +12,12 @@ public class ShowerHandle : MonoBehaviour {
 	void Awake () {
 		RememberStartPosition ();
 		water = GetComponentInChildren<ParticleSystem> ();
-		if (water != null && water.gameObject != gameObject) {
-			water.gameObject.SetActive (false);
+	}
+
+	void Start () {
+		//the water only runs while the shower is used
+		if (water != null && !isShowering) {
+			water.Stop ();
 		}
 	}
 
@@ -30,27 +34,19 @@ public class ShowerHandle : MonoBehaviour {
 	}
 
 	public void Shower () {
-		if (isShowering) {
-			return;
-		}
 		isShowering = true;
 
-		if (water != null) {
-			water.gameObject.SetActive (true);
+		//keep the water running
+		if (water != null && !water.isPlaying) {
 			water.Play ();
 		}
 	}
 
 	public void StopShower () {
-		if (!isShowering) {
-			return;
-		}
 		isShowering = false;
 
 		if (water != null) {
-			if (water.gameObject != gameObject) {
-				water.gameObject.SetActive (false);
-			}
+			water.Stop ();
 		}
 	}
 
