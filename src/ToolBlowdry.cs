@@ -67,7 +67,7 @@ public class ToolBlowdry : ToolImplementation {
 				away = hair.p [i] - hair.p [0];
 				dist = away.magnitude;
 				if (dist < 0.0001f) {
-					away = Vector2.up;
+					away = new Vector2 (0, 1);
 					dist = 1;
 				}
 			}

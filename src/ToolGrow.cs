@@ -89,7 +89,7 @@ public class ToolGrow : ToolImplementation {
 			}
 		} else {
 			for (int i = 1; i < 4; i++) {
-				hair.p [i] = hair.p [0] + Vector2.up * (i * newLength / 3.0f);
+				hair.p [i] = hair.p [0] + new Vector2 (0, 1) * (i * newLength / 3.0f);
 			}
 		}
 
