@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+
+public class ToolsTableTests : Game
+{
+    static SharedGameState State => SharedGameState.Instance;
+    static int Pages => Object.FindObjectOfType<ToolsTable>().GetComponentsInChildren<ToolGroup>().Length;
+
+    [Fact]
+    public void TappingAToolOnThePageInUseChoosesIt()
+    {
+        Do("scene Salon", "wait 2", "tap Scissors", "wait 0.5");
+        Assert.Equal(ActiveTool.CUT, State.activeTool);
+        Assert.Equal(GameObject.Find("Scissors").transform.position.x, GameObject.Find("SelectedToolMarker").transform.position.x, 3);
+    }
+
+    [Fact]
+    public void ASwipeMovesOnePageAndSelectsItsToolAndTheEndsStopIt()
+    {
+        Do("scene Salon", "wait 2", "drag 700,30 300,30 0.15", "wait 2");
+        Assert.Equal(ActiveTool.CAMERA, State.activeTool);
+        Do("drag 700,30 300,30 0.15", "wait 2", "drag 700,30 300,30 0.15", "wait 2");
+        Assert.Equal("AccessoryPage", PageInUse());
+        Do("drag 700,30 300,30 0.15", "wait 2");
+        Assert.Equal("AccessoryPage", PageInUse());
+    }
+
+    [Fact]
+    public void AToolOnAPageNotInUseOnlyDragsTheTable()
+    {
+        Do("scene Salon", "wait 2", "tap Scissors", "down Camera", "up", "wait 1");
+        Assert.Equal(ActiveTool.CUT, State.activeTool);
+    }
+
+    [Fact]
+    public void PremiumBringsBackTheTwoPremiumPagesAndItsPaintCansSetTheColour()
+    {
+        Do("scene Salon", "wait 2");
+        int free = Pages;
+        Do("click DebugToggle", "wait 1");
+        Assert.Equal(free + 2, Pages);
+        var can = GameObject.Find("PaintRed").GetComponent<Tool>();
+        can.Select();
+        Assert.Equal(can.paintColor, State.activeColor);
+        Do("click DebugToggle", "wait 1");
+        Assert.Equal(free, Pages);
+    }
+
+    [Fact]
+    public void TouchingTheInteractiveToolPicksItUpAndLettingGoPutsItBack()
+    {
+        Do("scene Salon", "wait 2", "drag 300,30 700,30 0.15", "wait 2", "down Shower", "wait 0.2");
+        Assert.Equal(ActiveTool.SHOWER, State.activeTool);
+        Assert.True(Logged("plays shower_active"));
+        Do("up", "wait 0.5");
+        Assert.True(Logged("plays shower_inactive"));
+    }
+
+    static string PageInUse() => Object.FindObjectOfType<ToolsTable>().GetComponentsInChildren<ToolGroup>()
+        .OrderBy(g => Mathf.Abs(g.transform.localPosition.x - GameObject.Find("CameraHolder").transform.position.x)).First().name;
+}
