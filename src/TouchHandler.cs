@@ -34,7 +34,6 @@ public class TouchHandler : MonoBehaviour {
 		
 		GameObject head = GameObject.Find ("HeadCollider");
 		ignoreRayCast.Add(head);
-		head.layer = 2;
 		interactiveTools.AddRange(GameObject.FindGameObjectsWithTag("InteractiveTools"));
 	}
 	
