@@ -187,7 +187,13 @@ public class Hair : MonoBehaviour {
 		Vector2 lastDirection = new Vector2(0.0f, 1.0f);
 		for (int i = 1; i < 4; i++) {
 			Vector2 direction = p[i] - p[i - 1];
-			if (direction.magnitude < 0.0001f) {
+			float distance = direction.magnitude;
+			if (Mathf.Abs(distance - segmentLength) < 0.00001f) {
+				// already in place: left exactly as it is, so a saved haircut loads back unchanged
+				lastDirection = direction / distance;
+				continue;
+			}
+			if (distance < 0.0001f) {
 				direction = lastDirection;
 			}
 			direction = direction.normalized;
