@@ -56,6 +56,8 @@ public class Hair : MonoBehaviour {
 	private float shade = 1.0f;
 	// straight down, in the strand's own space
 	private Vector2 gravity = new Vector2(0.0f, -1.0f);
+	// the strand's material, for the pieces that fall off it
+	private Material hairMaterial;
 
 	private Vector2[] curvePoints = new Vector2[kCurveSamples + 1];
 	private float[] curveDistances = new float[kCurveSamples + 1];
@@ -82,10 +84,12 @@ public class Hair : MonoBehaviour {
 		if (target.GetComponent<MeshFilter>() == null) {
 			target.AddComponent<MeshFilter>();
 		}
-		if (target.GetComponent<MeshRenderer>() == null) {
-			MeshRenderer meshRenderer = target.AddComponent<MeshRenderer>();
+		MeshRenderer meshRenderer = target.GetComponent<MeshRenderer>();
+		if (meshRenderer == null) {
+			meshRenderer = target.AddComponent<MeshRenderer>();
 			meshRenderer.sharedMaterial = CustomLineRenderer.mat;
 		}
+		hairMaterial = meshRenderer.sharedMaterial;
 		customLineRenderer = target.GetComponent<CustomLineRenderer>();
 		if (customLineRenderer == null) {
 			customLineRenderer = target.AddComponent<CustomLineRenderer>();
@@ -488,7 +492,7 @@ public class Hair : MonoBehaviour {
 		MeshFilter meshFilter = g.AddComponent<MeshFilter>();
 		meshFilter.sharedMesh = mesh;
 		MeshRenderer meshRenderer = g.AddComponent<MeshRenderer>();
-		meshRenderer.sharedMaterial = CustomLineRenderer.mat;
+		meshRenderer.sharedMaterial = hairMaterial != null ? hairMaterial : CustomLineRenderer.mat;
 		meshRenderer.castShadows = false;
 		meshRenderer.receiveShadows = false;
 
