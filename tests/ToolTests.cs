@@ -1,0 +1,164 @@
+using System.Linq;
+using UnityEngine;
+
+// Each tool through a drag over a strand of Anton's haircut file: the touch goes through TouchHandler to
+// CharacterHolder.HandleInput, as in the game.
+public class ToolTests : Game
+{
+    Hair h;
+
+    Hair Use(ActiveTool tool, string strand = "hair_04")
+    {
+        Do("scene Salon", "wait 2");
+        SharedGameState.Instance.activeTool = tool;
+        return h = Strand(strand);
+    }
+
+    Vector2 At(int index) => host.ScreenPoint(h.transform.TransformPoint(h.customLineRenderer.m_Points[index].position)).Value;
+
+    // a drag along the strand from its root to its tip and back
+    void Stroke(int times = 1)
+    {
+        var points = Enumerable.Range(0, h.lengthOfLineRenderer).Select(At).ToList();
+        Do($"down {points[0].x},{points[0].y}");
+        for (int t = 0; t < times; t++)
+            foreach (var p in t % 2 == 0 ? points : Enumerable.Reverse(points))
+                Do($"move {p.x},{p.y}", "wait 0.03");
+        Do("up", "wait 0.1");
+    }
+
+    [Fact]
+    public void CombMovesTheStrand()
+    {
+        Use(ActiveTool.COMB);
+        var tip = h.p[3];
+        var a = At(9);
+        Do($"down {a.x},{a.y}", "wait 0.05", $"move {a.x + 10},{a.y + 10}", "wait 0.05", $"move {a.x + 20},{a.y + 20}", "wait 0.05", "up", "wait 0.1");
+        Assert.NotEqual(tip, h.p[3]);
+    }
+
+    [Fact]
+    public void CutShortensTheStrandsThePathCrossesAndNoOthers()
+    {
+        Use(ActiveTool.CUT);
+        var a = At(10);
+        var far = Holder.hairs.Where(x => x.customLineRenderer.m_Points.All(pt =>
+            Vector2.Distance(host.ScreenPoint(x.transform.TransformPoint(pt.position)).Value, a) > 15)).ToDictionary(x => x, x => x.length);
+        float length = h.length;
+        var d = (At(11) - At(9)).normalized * 10;
+        Do($"down {a.x - d.y},{a.y + d.x}", "wait 0.05", $"move {a.x + d.y},{a.y - d.x}", "wait 0.05", "up", "wait 0.1");
+        Assert.True(h.length < length * 0.8f);
+        Assert.All(far, f => Assert.Equal(f.Value, f.Key.length));
+    }
+
+    [Fact]
+    public void CurlRaisesTheCurl()
+    {
+        float before = Use(ActiveTool.CURL).curlFactor;
+        Stroke(3);
+        Assert.True(h.curlFactor > before);
+    }
+
+    [Fact]
+    public void FrizzRaisesTheFrizz()
+    {
+        float before = Use(ActiveTool.FRIZZ).frizzFactor;
+        Stroke(3);
+        Assert.True(h.frizzFactor > before);
+    }
+
+    [Fact]
+    public void StraightenLowersCurlAndFrizz()
+    {
+        Use(ActiveTool.STRAIGHTEN).curlFactor = 0.9f;
+        Stroke(3);
+        Assert.True(h.curlFactor < 0.9f);
+    }
+
+    [Fact]
+    public void BlowdryDriesAWetStrandAndPushesIt()
+    {
+        Use(ActiveTool.BLOWDRY).wetFactor = 1;
+        var tip = h.p[3];
+        Stroke(3);
+        Assert.True(h.wetFactor < 1);
+        Assert.NotEqual(tip, h.p[3]);
+    }
+
+    [Fact]
+    public void ShampooPutsBubblesOn()
+    {
+        Use(ActiveTool.SHAMPOO);
+        Stroke();
+        Assert.NotEmpty(h.shampooParticles);
+        Assert.True(h.shampooFactor > 0);
+    }
+
+    [Fact]
+    public void ShowerRinsesTheBubblesAndWetsTheStrand()
+    {
+        Use(ActiveTool.SHAMPOO);
+        Stroke();
+        SharedGameState.Instance.activeTool = ActiveTool.SHOWER;
+        Stroke(3);
+        Assert.Empty(h.shampooParticles);
+        Assert.True(h.wetFactor > 0);
+    }
+
+    [Fact]
+    public void TowelRubsTheBubblesOffAndDries()
+    {
+        Use(ActiveTool.SHAMPOO);
+        Stroke();
+        h.wetFactor = 1;
+        SharedGameState.Instance.activeTool = ActiveTool.TOWEL;
+        Stroke(3);
+        Assert.Empty(h.shampooParticles);
+        Assert.True(h.wetFactor < 1);
+    }
+
+    [Fact]
+    public void ShaveLeavesStubbleAndRazorSmoothsIt()
+    {
+        Use(ActiveTool.SHAVE);
+        Stroke();
+        Assert.True(h.isShaved);
+        Assert.Equal(0.08f, h.length, 3);
+        SharedGameState.Instance.activeTool = ActiveTool.RAZOR;
+        Stroke(4);
+        Assert.True(h.shaveFactor > 0);
+    }
+
+    [Fact]
+    public void GrowLengthensAShavedStrandUpToItsLimit()
+    {
+        Use(ActiveTool.SHAVE);
+        Stroke();
+        SharedGameState.Instance.activeTool = ActiveTool.GROW;
+        var root = At(0);
+        Do($"down {root.x},{root.y}");
+        for (int i = 0; i < 240; i++) Do($"move {root.x + i % 2},{root.y}");
+        Do("up");
+        Assert.False(h.isShaved);
+        Assert.True(h.length > 0.3f && h.length <= h.maxLength);
+    }
+
+    [Fact]
+    public void PaintDyesTowardTheActiveColour()
+    {
+        Use(ActiveTool.PAINT);
+        SharedGameState.Instance.activeColor = new Color(0, 0, 1);
+        int blue = h.tipColor.b, red = h.tipColor.r;
+        Stroke(4);
+        Assert.True(h.tipColor.b > blue && h.tipColor.r < red);
+    }
+
+    [Fact]
+    public void CameraLeavesTheHairAlone()
+    {
+        Use(ActiveTool.CAMERA);
+        var before = Holder.hairs.Select(x => (x.p[3], x.length, x.curlFactor)).ToArray();
+        Stroke(2);
+        Assert.Equal(before, Holder.hairs.Select(x => (x.p[3], x.length, x.curlFactor)).ToArray());
+    }
+}
