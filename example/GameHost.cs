@@ -33,9 +33,11 @@ namespace Example
             Engine.Reset(dataFolder);
             current = this;
             UnityEngine.Random.InitState(seed);
-            // a new run of the game starts with a new SharedGameState and a new fade material, as a new process would
+            // a new run of the game starts afresh, as a new process would: SharedGameState, fade material, store, device facts
             typeof(SharedGameState).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             typeof(FullscreenQuad).GetField("m_Material", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+            typeof(Telvelix.IAP.IAPStore).GetField("storeController", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+            typeof(MelreDor.Facade).GetField("deviceInfo", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             Engine.Build<object>(() => { Prefabs.RegisterAll(); return null; });
             Scenes.RegisterAll();
             var watcher = new GameObject("HostScreenWatcher");
