@@ -27,13 +27,6 @@ public abstract class ToolImplementation {
 
 	//beard and mustache strands only answer while the touch began on the face
 	protected bool canTouch (Hair hair) {
-		if (isBeard (hair)) {
-			return room.canTouchBeard;
-		}
-		return true;
-	}
-
-	protected static bool isBeard (Hair hair) {
-		return hair.CompareTag ("Beard1") || hair.CompareTag ("Mustache");
+		return !hair.isBeard || room.canTouchBeard;
 	}
 }
