@@ -29,6 +29,8 @@ public class ToolGrow : ToolImplementation {
 		if (didGrowAnyHair) {
 			room.toolSounds.PlayGrow ();
 			room.hairUpdates = 10;
+		} else if (room.toolSounds.grow.isPlaying) {
+			room.toolSounds.grow.Stop ();
 		}
 	}
 
