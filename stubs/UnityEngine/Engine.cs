@@ -38,7 +38,8 @@ namespace UnityEngine
         // Forget everything: a fresh engine for a new run or test, with its own data folder.
         public static void Reset(string dataFolder)
         {
-            foreach (var go in objects.ToList()) DestroyNow(go);
+            // twice: what OnDisable makes (Shop's FingerGestures.Instance) would outlive the run
+            for (int i = 0; i < 2; i++) foreach (var go in objects.ToList()) DestroyNow(go);
             objects.Clear(); destroyQueue.Clear(); assets.Clear(); scenes.Clear(); sceneOrder.Clear();
             pendingScene = null; pendingOp = null; pending = null; activeScene = default;
             LogLines.Clear(); QuitRequested = false;
