@@ -241,7 +241,7 @@ namespace Example
             selectGui.gameObject.With<HomeButton>(h => h.homeButton = selectGui);
 
             Obj("SetupScene").With<SetupScene>(s => { s.cameraHolder = holder; s.IgnoreHaircut = ignoreHaircut; });
-            Obj("Debug");
+            Obj("Debug").With<SaveButtonShown>();
             Obj("BubbleParticlesHolder");
 
             var sounds = Obj("Sounds");
@@ -342,5 +342,11 @@ namespace Example
 
             BuildShop("CardboardBox", "BoxHead");
         }
+    }
+
+    // The developer's inspector tick: the SaveHair that SetupScene adds to Debug shows its Save button.
+    public class SaveButtonShown : MonoBehaviour
+    {
+        void Update() { if (GetComponent<SaveHair>() is SaveHair s) s.showSaveButton = true; }
     }
 }
