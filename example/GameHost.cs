@@ -243,6 +243,18 @@ namespace Example
             if (accessories != null)
                 foreach (var a in accessories.spawnedAccessories.Where(a => a != null))
                     Print("accessory: " + a.name + " on " + (a.transform.parent != null ? a.transform.parent.name : "nothing") + " at " + Xy(ScreenPoint(a.transform.position)));
+            var clock = UnityEngine.Object.FindObjectOfType<Clock>();
+            if (clock != null)
+                Print(string.Format(CultureInfo.InvariantCulture, "clock: hour hand at {0:F0}, minute hand at {1:F0} degrees, outside {2}",
+                    clock.hoursArm.transform.eulerAngles.z, clock.minutesArm.transform.eulerAngles.z, Hex(clock.outdoorWalls.GetComponent<Renderer>().material.color)));
+            var selection = UnityEngine.Object.FindObjectOfType<CharacterSelection>();
+            if (selection != null)
+                Print("selection: " + string.Join(", ", selection.GetComponentsInChildren<CharacterPhoto>().Select(p => $"{p.name} at {Xy(ScreenPoint(p.transform.position))} turned {p.transform.eulerAngles.z:F0}")));
+            var who = GameObject.Find("SetupScene")?.GetComponent<CharacterHolder>()?.character;
+            Vector3 Part(string n) => GameObjectUtils.findChildNamed(n, who).transform.position;
+            if (who != null)
+                Print(string.Format(CultureInfo.InvariantCulture, "customer: head turned {0:F1} degrees, eyes at {1} {2}",
+                    (GameObjectUtils.findChildNamed("head", who).transform.eulerAngles.z + 180) % 360 - 180, Xy(ScreenPoint(Part("l_eyeball"))), Xy(ScreenPoint(Part("r_eyeball")))));
         }
 
         // Each strand of the customer: its state, colours, and the screen points of its root and tip.
