@@ -27,13 +27,8 @@ public class ToolCurl : ToolCurlStraightenFrizz {
 			return;
 		}
 
-		if (hair.curlFactor < maxFactor) {
-			hair.curlFactor += 0.6f * dt;
-			if (hair.curlFactor > maxFactor) {
-				hair.curlFactor = maxFactor;
-			}
-		}
-
+		//updateCurlFactor keeps it at most 0.96
+		hair.curlFactor += 0.6f * dt;
 		hair.updateCurlFactor ();
 	}
 }

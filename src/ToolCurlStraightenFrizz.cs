@@ -4,8 +4,6 @@ using UnityEngine;
  * when it is put away the customer goes back to idle and the iron's sound fades out. */
 public class ToolCurlStraightenFrizz : ToolImplementation {
 
-	protected const float maxFactor = 0.96f;
-
 	private bool isStyling;
 
 	public ToolCurlStraightenFrizz () {

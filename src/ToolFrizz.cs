@@ -27,13 +27,8 @@ public class ToolFrizz : ToolCurlStraightenFrizz {
 			return;
 		}
 
-		if (hair.frizzFactor < maxFactor) {
-			hair.frizzFactor += 0.6f * dt;
-			if (hair.frizzFactor > maxFactor) {
-				hair.frizzFactor = maxFactor;
-			}
-		}
-
+		//updateCurlFactor keeps it at most 0.96
+		hair.frizzFactor += 0.6f * dt;
 		hair.updateCurlFactor ();
 	}
 }
