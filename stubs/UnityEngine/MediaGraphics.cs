@@ -310,13 +310,12 @@ namespace UnityEngine
 
         public byte[] EncodeToPNG() => Png.Encode(w, h, px, HasAlpha);
 
-        // PNG files are decoded (8- and 16-bit grey, RGB, palette, grey+alpha, RGBA; not interlaced);
-        // other PNGs and JPEGs give their size with blank pixels.
+        // PNG files as EncodeToPNG writes them.
         public bool LoadImage(byte[] data)
         {
             if (!Png.Decode(data, out int nw, out int nh, out var pixels, out bool alpha)) return false;
             w = nw; h = nh;
-            px = pixels ?? new Color32[w * h];
+            px = pixels;
             format = alpha ? TextureFormat.ARGB32 : TextureFormat.RGB24;
             return true;
         }
@@ -386,107 +385,42 @@ namespace UnityEngine
             return o.ToArray();
         }
 
+        // Reads the PNGs that Encode writes (8-bit RGB or RGBA, rows unfiltered); anything else is refused.
         internal static bool Decode(byte[] d, out int w, out int h, out Color32[] px, out bool alpha)
         {
             w = h = 0; px = null; alpha = false;
-            if (d == null || d.Length < 8) return false;
-            if (d[0] == 0xFF && d[1] == 0xD8) return JpegSize(d, out w, out h);
-            if (!d.Take(8).SequenceEqual(Signature)) return false;
-            int depth = 0, type = 0, interlace = 0;
-            byte[] palette = null, trns = null;
+            if (d == null || d.Length < 8 || !d.Take(8).SequenceEqual(Signature)) return false;
+            int depth = 0, type = 0;
             var idat = new MemoryStream();
-            for (int at = 8; at + 8 <= d.Length;)
+            for (int at = 8; at + 12 <= d.Length;)
             {
                 int len = (int)ReadBE(d, at);
                 string t = System.Text.Encoding.ASCII.GetString(d, at + 4, 4);
-                if (len < 0 || at + 12 + len > d.Length) break;
-                int data = at + 8;
-                if (t == "IHDR") { w = (int)ReadBE(d, data); h = (int)ReadBE(d, data + 4); depth = d[data + 8]; type = d[data + 9]; interlace = d[data + 12]; }
-                else if (t == "PLTE") palette = d.Skip(data).Take(len).ToArray();
-                else if (t == "tRNS") trns = d.Skip(data).Take(len).ToArray();
-                else if (t == "IDAT") idat.Write(d, data, len);
-                else if (t == "IEND") break;
+                if (len < 0 || at + 12 + len > d.Length || t == "IEND") break;
+                if (t == "IHDR") { w = (int)ReadBE(d, at + 8); h = (int)ReadBE(d, at + 12); depth = d[at + 16]; type = d[at + 17]; }
+                else if (t == "IDAT") idat.Write(d, at + 8, len);
                 at += 12 + len;
             }
-            if (w <= 0 || h <= 0) return false;
-            alpha = type == 4 || type == 6 || trns != null;
-            int channels = type switch { 0 => 1, 2 => 3, 3 => 1, 4 => 2, 6 => 4, _ => 0 };
-            bool supported = channels > 0 && interlace == 0 && (depth == 8 || (depth == 16 && type != 3));
-            if (!supported) return true;
-            int bytesPerSample = depth / 8, bpp = channels * bytesPerSample, stride = w * bpp;
-            byte[] raw;
-            try
-            {
-                var outS = new MemoryStream();
-                idat.Position = 0;
-                using (var zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(outS);
-                raw = outS.ToArray();
-            }
-            catch (InvalidDataException) { return true; }
-            if (raw.Length < h * (stride + 1)) return true;
-            var cur = new byte[stride];
-            var prev = new byte[stride];
+            if (w <= 0 || h <= 0 || depth != 8 || (type != 2 && type != 6)) return false;
+            alpha = type == 6;
+            int bpp = alpha ? 4 : 3, stride = w * bpp + 1;
+            var raw = new MemoryStream();
+            idat.Position = 0;
+            try { using (var zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(raw); }
+            catch (InvalidDataException) { return false; }
+            var b = raw.ToArray();
+            if (b.Length < h * stride) return false;
             px = new Color32[w * h];
             for (int row = 0; row < h; row++)
             {
-                int f = raw[row * (stride + 1)];
-                Array.Copy(raw, row * (stride + 1) + 1, cur, 0, stride);
-                for (int i = 0; i < stride; i++)
-                {
-                    int a = i >= bpp ? cur[i - bpp] : 0, b = prev[i], c = i >= bpp ? prev[i - bpp] : 0;
-                    int add = f switch { 1 => a, 2 => b, 3 => (a + b) / 2, 4 => Paeth(a, b, c), _ => 0 };
-                    cur[i] = (byte)(cur[i] + add);
-                }
-                int y = h - 1 - row;
+                if (b[row * stride] != 0) return false;
                 for (int x = 0; x < w; x++)
                 {
-                    int p = x * bpp;
-                    byte S(int ch) => cur[p + ch * bytesPerSample];
-                    Color32 col;
-                    switch (type)
-                    {
-                        case 0: col = new Color32(S(0), S(0), S(0), 255); break;
-                        case 2: col = new Color32(S(0), S(1), S(2), 255); break;
-                        case 3:
-                            int e = S(0);
-                            col = palette != null && e * 3 + 2 < palette.Length
-                                ? new Color32(palette[e * 3], palette[e * 3 + 1], palette[e * 3 + 2], trns != null && e < trns.Length ? trns[e] : (byte)255)
-                                : new Color32(0, 0, 0, 255);
-                            break;
-                        case 4: col = new Color32(S(0), S(0), S(0), S(1)); break;
-                        default: col = new Color32(S(0), S(1), S(2), S(3)); break;
-                    }
-                    px[y * w + x] = col;
+                    int k = row * stride + 1 + x * bpp;
+                    px[(h - 1 - row) * w + x] = new Color32(b[k], b[k + 1], b[k + 2], alpha ? b[k + 3] : (byte)255);
                 }
-                var tmp = prev; prev = cur; cur = tmp;
             }
             return true;
-        }
-
-        static int Paeth(int a, int b, int c)
-        {
-            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-            return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
-        }
-
-        static bool JpegSize(byte[] d, out int w, out int h)
-        {
-            w = h = 0;
-            for (int at = 2; at + 9 < d.Length;)
-            {
-                if (d[at] != 0xFF) return false;
-                int marker = d[at + 1];
-                if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7)) { at += 2; continue; }
-                int len = d[at + 2] << 8 | d[at + 3];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    h = d[at + 5] << 8 | d[at + 6];
-                    w = d[at + 7] << 8 | d[at + 8];
-                    return w > 0 && h > 0;
-                }
-                at += 2 + len;
-            }
-            return false;
         }
     }
 
