@@ -52,7 +52,7 @@ namespace Example
 
         static void ButtonClips(GameObject g) => g.Clips(false, ("button_highlighted", 0.2f), ("button_normal", 0.2f), ("button_select", 0.3f));
 
-        static void StartScreen()
+        public static void StartScreen()
         {
             var group = Obj("CameraGroup");
             group.Clips(false, ("StartScreenCameraToCharacters", 1f), ("StartScreenCameraToPlayButton", 1f));
@@ -117,7 +117,7 @@ namespace Example
         }
 
         // The shop: its event system (UI clicks go through it), the button that opens it (with heads that peek
-        // out, or a cardboard box), the panel, the message panel, the parental gate and the debug toggle.
+        // out, or a cardboard box), the panel, the message panel and the parental gate.
         static Shop BuildShop(string box, params string[] heads)
         {
             var root = Obj("Shop");
@@ -165,8 +165,7 @@ namespace Example
             for (int d = 0; d < 10; d++) { int digit = d; B("Digit" + d, gateObject, () => gate.EnterDigit(digit)); }
             B("ParentalLockClose", gateObject, gate.Close);
 
-            var toggle = Obj("DebugToggle", root).With<Toggle>();
-            var shop = root.With<Shop>(s => { s.ShopPanel = panelObject; s.ShopButton = button; s.MessagePanel = message; s.ParentalLock = gate; s.Toggle = toggle; });
+            var shop = root.With<Shop>(s => { s.ShopPanel = panelObject; s.ShopButton = button; s.MessagePanel = message; s.ParentalLock = gate; });
             root.With<ShopAnimations>();
             panel.OnBuy = new UnityEvent();
             panel.OnBuy.AddListener(shop.Buy);
@@ -210,7 +209,7 @@ namespace Example
             jiggle.With<Jiggle>();
         }
 
-        static void Salon(bool ignoreHaircut)
+        public static void Salon(bool ignoreHaircut)
         {
             var holder = Obj("CameraHolder").At(0, 1.6f, 2.3f);
             var cam = MainCamera(holder).gameObject.Turn(0, 180, 0);

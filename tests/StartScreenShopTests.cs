@@ -1,10 +1,12 @@
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
+using Example;
 using Telvelix.IAP;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public class StartScreenShopTests : Game
 {
@@ -89,21 +91,34 @@ public class StartScreenShopTests : Game
         Assert.False(Logged("Character Selected"));
     }
 
-    [Fact]
-    public void TheDebugToggleAloneTurnsPremiumOnWithACelebrationAndOff()
+    // The test's own switch past the purchase: a Toggle given to the Shop as the scene is built, before it wakes.
+    static void GiveTheShopAToggle(string scene, System.Action build) => Engine.RegisterScene(scene, () =>
     {
+        build();
+        var shop = Object.FindObjectOfType<Shop>();
+        shop.Toggle = Build.Obj("TestToggle", shop.gameObject).With<Toggle>();
+    });
+
+    [Fact]
+    public void TheShopsToggleTurnsPremiumOnWithACelebrationThePremiumPhotosPagesAndPaintCansAndOff()
+    {
+        GiveTheShopAToggle("StartScreen", Scenes.StartScreen);
+        GiveTheShopAToggle("Salon", () => Scenes.Salon(false));
         Do("scene StartScreen", "wait 3");
         host.Lines.Clear();
-        Do("click DebugToggle", "wait 4");
+        Do("click TestToggle", "wait 4");
         AllLogged("sound: Shop-Purchase", "particles: PurchaseGlitter", "screen: covered white");
         Assert.False(Shop.ShopButton.activeSelf);
         Assert.NotNull(host.Find("PhotoMac2"));
-        Do("click DebugToggle", "wait 1", "scene Salon", "wait 2");
+        Do("click TestToggle", "wait 1", "scene Salon", "wait 2");
         Assert.Null(host.Find("PhotoMac2"));
         Assert.Null(host.Find("PaintPage"));
-        Do("click DebugToggle", "wait 4");
-        Assert.NotNull(host.Find("PaintPage"));
-        Do("click DebugToggle", "wait 1");
+        Do("click TestToggle", "wait 4");
+        Assert.NotNull(host.Find("ExtraPage"));
+        for (int i = 0; i < 4; i++) Do("drag 700,30 300,30 0.2", "wait 0.5");
+        Do("wait 1", "tap PaintRed", "wait 0.5");
+        Assert.Equal(host.Find("PaintRed").GetComponent<Tool>().paintColor, SharedGameState.Instance.activeColor);
+        Do("click TestToggle", "wait 1");
         Assert.Null(host.Find("PaintPage"));
         Assert.False(Premium);
         Assert.True(Shop.ShopButton.activeSelf);

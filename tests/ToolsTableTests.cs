@@ -4,7 +4,6 @@ using UnityEngine;
 public class ToolsTableTests : Game
 {
     static SharedGameState State => SharedGameState.Instance;
-    static int Pages => Object.FindObjectOfType<ToolsTable>().GetComponentsInChildren<ToolGroup>().Length;
 
     [Fact]
     public void TappingAToolOnThePageInUseChoosesIt()
@@ -30,20 +29,6 @@ public class ToolsTableTests : Game
     {
         Do("scene Salon", "wait 2", "tap Scissors", "down Camera", "up", "wait 1");
         Assert.Equal(ActiveTool.CUT, State.activeTool);
-    }
-
-    [Fact]
-    public void PremiumBringsBackTheTwoPremiumPagesAndItsPaintCansSetTheColour()
-    {
-        Do("scene Salon", "wait 2");
-        int free = Pages;
-        Do("click DebugToggle", "wait 1");
-        Assert.Equal(free + 2, Pages);
-        var can = GameObject.Find("PaintRed").GetComponent<Tool>();
-        can.Select();
-        Assert.Equal(can.paintColor, State.activeColor);
-        Do("click DebugToggle", "wait 1");
-        Assert.Equal(free, Pages);
     }
 
     [Fact]
