@@ -25,7 +25,6 @@ public enum ActiveTool
 	kShampoo = SHAMPOO,
 	kGrow = GROW,
 	kShave = SHAVE,
-	kCamera = CAMERA,
 	kTowel = TOWEL,
 	kColor = PAINT,
 	kShower = SHOWER,

@@ -19,12 +19,10 @@ public class Hair : MonoBehaviour {
 	const float kGravityStep = 0.02f;
 	// the curve is measured on this many pieces before the line points are laid along it
 	const int kCurveSamples = 48;
-	// wetness lost each time the strand drips
-	const float kDryStep = 0.05f;
 	// below this the strand no longer drips
 	const float kDripWetness = 0.15f;
 	// stubble frames, from fresh (shaveFactor 0) to smooth (shaveFactor 1), as ToolRazor uses them
-	const int kShavedFrames = 8;
+	public const int kShavedFrames = 8;
 
 	public CustomLineRenderer customLineRenderer;
 	public Vector2[] p = new Vector2[4];
@@ -40,22 +38,17 @@ public class Hair : MonoBehaviour {
 	public bool isShaved;
 	public bool isBackHair;
 	public bool isBeard;
-	public bool isMustache;
 	public bool wasGrabbedLastFrame;
 	public int goDownFramesLeft;
-	public Color32 rootColor;
 	public Color32 baseColor;
 	public Color32 tipColor;
 	public Color32 centerColor1;
 	public Color32 centerColor2;
-	public float hairVariance;
 	public List<ShampooParticle> shampooParticles = new List<ShampooParticle>();
 	public List<Accessory> accessories = new List<Accessory>();
 
 	// this strand's own brightness, from hairVariance, so that the strands of one colour differ a little
 	private float shade = 1.0f;
-	// straight down, in the strand's own space
-	private Vector2 gravity = new Vector2(0.0f, -1.0f);
 	// the strand's material, for the pieces that fall off it
 	private Material hairMaterial;
 
@@ -69,27 +62,16 @@ public class Hair : MonoBehaviour {
 	public void InstallInTarget(GameObject target, float maxLength, float width, Color32 baseColor, Color32 tipColor, Color32 centerColor1, Color32 centerColor2, Color32 rootColor, float hairVariance, bool isBeard, bool isMustache) {
 		this.maxLength = maxLength;
 		this.isBeard = isBeard;
-		this.isMustache = isMustache;
 		this.baseColor = baseColor;
 		this.tipColor = tipColor;
 		this.centerColor1 = centerColor1;
 		this.centerColor2 = centerColor2;
-		this.rootColor = rootColor;
-		this.hairVariance = hairVariance;
 		shade = 1.0f + Random.Range(-hairVariance, hairVariance);
 
 		lengthOfLineRenderer = SharedGameState.Instance.numberOfPointsPerHair;
 
 		// the line renderer draws into the strand's own mesh until CharacterHolder merges the strands
-		if (target.GetComponent<MeshFilter>() == null) {
-			target.AddComponent<MeshFilter>();
-		}
-		MeshRenderer meshRenderer = target.GetComponent<MeshRenderer>();
-		if (meshRenderer == null) {
-			meshRenderer = target.AddComponent<MeshRenderer>();
-			meshRenderer.sharedMaterial = CustomLineRenderer.mat;
-		}
-		hairMaterial = meshRenderer.sharedMaterial;
+		hairMaterial = target.GetComponent<MeshRenderer>().sharedMaterial;
 		customLineRenderer = target.GetComponent<CustomLineRenderer>();
 		if (customLineRenderer == null) {
 			customLineRenderer = target.AddComponent<CustomLineRenderer>();
@@ -121,7 +103,6 @@ public class Hair : MonoBehaviour {
 
 	// Once the strands are merged: the strand at rest, its colours and texture frame in the shared mesh.
 	public void InitialCalculations() {
-		gravity = localGravity();
 		goDownFramesLeft = 0;
 		wasGrabbedLastFrame = false;
 		updateCurlFactor();
@@ -148,10 +129,6 @@ public class Hair : MonoBehaviour {
 	}
 
 	public void UpdatePositions() {
-		if (customLineRenderer == null) {
-			return;
-		}
-
 		// measure the curve from root to tip
 		float total = 0.0f;
 		curvePoints[0] = LagrangeStep(0.0f);
@@ -227,10 +204,6 @@ public class Hair : MonoBehaviour {
 		curlFactor = Mathf.Clamp(curlFactor, 0.0f, kMaxCurlFactor);
 		frizzFactor = Mathf.Clamp(frizzFactor, 0.0f, kMaxCurlFactor);
 
-		if (customLineRenderer == null) {
-			return;
-		}
-
 		if (isShaved) {
 			customLineRenderer.width = baseWidth;
 			customLineRenderer.SetShavedFrame(Mathf.Min((int)(Mathf.Clamp01(shaveFactor) * kShavedFrames), kShavedFrames - 1));
@@ -255,10 +228,6 @@ public class Hair : MonoBehaviour {
 	// base, center1, center2 and tip along the strand; darker when wet, lighter under shampoo
 	public void UpdateColors() {
 		wetFactor = Mathf.Clamp01(wetFactor);
-
-		if (customLineRenderer == null) {
-			return;
-		}
 		customLineRenderer.SetColor(shadeColor(baseColor), shadeColor(centerColor1), shadeColor(centerColor2), shadeColor(tipColor));
 	}
 
@@ -292,7 +261,7 @@ public class Hair : MonoBehaviour {
 			return;
 		}
 
-		gravity = localGravity();
+		Vector2 gravity = localGravity();
 
 		float weight = Mathf.Clamp01((length - kShavedLength) / 0.6f);
 		float fall = kGravityStep * weight * (1.0f + wetFactor);
@@ -365,25 +334,12 @@ public class Hair : MonoBehaviour {
 		}
 	}
 
-	// A wet strand drips from its tip and dries a little.
+	// A wet strand drips from its tip.
 	public void UpdateWetParticle() {
-		if (wetFactor <= 0.0f || customLineRenderer == null) {
-			return;
-		}
-
 		if (wetFactor > kDripWetness && !isShaved) {
 			Vector3 tip = customLineRenderer.transform.TransformPoint(customLineRenderer.m_Points[lengthOfLineRenderer - 1].position);
 			Drip(tip);
 		}
-
-		wetFactor -= kDryStep;
-		if (wetFactor < 0.0f) {
-			wetFactor = 0.0f;
-		}
-		UpdateColors();
-
-		// the holder hands the colours to the mesh only while the hair is touched
-		customLineRenderer.m_Mesh.colors32 = customLineRenderer.colors;
 	}
 
 	private void Drip(Vector3 position) {
@@ -409,9 +365,6 @@ public class Hair : MonoBehaviour {
 	// The part of the strand beyond point index falls away: a copy of it drops and is removed.
 	// Call it before the strand is shortened, while its points still show the part that is cut off.
 	public void PlayHairCutoffFromIndex(int index) {
-		if (customLineRenderer == null) {
-			return;
-		}
 		if (index < 0) {
 			index = 0;
 		}

@@ -45,13 +45,12 @@ public class HairSaveData {
 	}
 
 	public void WriteToBinary(BinaryWriter w) {
-		w.Write(name != null ? name : "");
+		w.Write(name);
 		w.Write(length);
 
 		for (int i = 0; i < 4; i++) {
-			Vector2 point = (p != null && i < p.Length) ? p[i] : Vector2.zero;
-			w.Write(point.x);
-			w.Write(point.y);
+			w.Write(p[i].x);
+			w.Write(p[i].y);
 		}
 
 		WriteColor(w, baseColor);

@@ -4,17 +4,7 @@ public class ToolCut : ToolImplementation {
 	//strands cut during the current move; a move cuts at most SharedGameState.numberOfCutoffs strands
 	public int cutoffs;
 
-	private const float minimumLength = 0.08f;
-
 	public ToolCut () {
-	}
-
-	public override void Initialize () {
-		cutoffs = 0;
-	}
-
-	public override void SetActive (bool active) {
-		cutoffs = 0;
 	}
 
 	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
@@ -46,7 +36,7 @@ public class ToolCut : ToolImplementation {
 			return false;
 		}
 
-		if (hair.isShaved || hair.length <= minimumLength) {
+		if (hair.isShaved || hair.length <= Hair.kShavedLength) {
 			return false;
 		}
 
@@ -96,8 +86,8 @@ public class ToolCut : ToolImplementation {
 
 		float fraction = lengthAtCut / totalLength;
 		float newLength = hair.length * fraction;
-		if (newLength < minimumLength) {
-			newLength = minimumLength;
+		if (newLength < Hair.kShavedLength) {
+			newLength = Hair.kShavedLength;
 			fraction = newLength / hair.length;
 		}
 

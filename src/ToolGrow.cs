@@ -70,7 +70,6 @@ public class ToolGrow : ToolImplementation {
 		if (hair.isShaved) {
 			hair.isShaved = false;
 			hair.shaveFactor = 0;
-			hair.customLineRenderer.isInvisible = false;
 			hair.updateCurlFactor ();
 		}
 
@@ -97,7 +96,6 @@ public class ToolGrow : ToolImplementation {
 
 		hair.length = newLength;
 		hair.ensureMinimumLength ();
-		hair.limitLength ();
 		hair.UpdatePositions ();
 
 		if (hair.length > 0.2f) {

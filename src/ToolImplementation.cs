@@ -15,9 +15,7 @@ public abstract class ToolImplementation {
 
 	//back to the customer's idle animation (and the blow dryer's inverted follow animations back to normal)
 	public void PlayIdleAnimation () {
-		if (room != null && room.characterAnimation != null) {
-			room.characterAnimation.PlayIdleAnimation ();
-		}
+		room.characterAnimation.PlayIdleAnimation ();
 	}
 
 	//distance the finger moved, in the screen plane

@@ -6,7 +6,6 @@ public class ToolRazor : ToolImplementation {
 
 	private const float razorRange = 0.15f;
 	private const float razorSpeed = 2.0f;
-	private const int numberOfShavedFrames = 8;
 
 	private bool isShaving;
 
@@ -60,7 +59,7 @@ public class ToolRazor : ToolImplementation {
 			hair.customLineRenderer.isInvisible = true;
 		}
 
-		int frame = Mathf.Min ((int)(hair.shaveFactor * numberOfShavedFrames), numberOfShavedFrames - 1);
+		int frame = Mathf.Min ((int)(hair.shaveFactor * Hair.kShavedFrames), Hair.kShavedFrames - 1);
 		hair.customLineRenderer.SetShavedFrame (frame);
 
 		return true;

@@ -1,7 +1,7 @@
 // Stand-in for ParentalLockUnity, the maker's parental gate that Shop drives: Show puts up a new random
 // challenge of three digits, spelled as words in the gate's Text; digit buttons call EnterDigit; when as many
 // digits as asked are in, the right ones give Success and wrong ones Failure; Shake shakes the gate and then
-// reports ShakingFinished; the close button calls Close (Cancelled). Answer tells a script the digits to type.
+// reports ShakingFinished; the close button calls Close (Cancelled).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,6 @@ public class ParentalLockUnity : MonoBehaviour
 
     public IStateChangeListener StateChangeListener;
     public State CurrentState { get; private set; } = State.Cancelled;
-    public string Answer => string.Concat(expected);
 
     readonly List<int> expected = new List<int>();
     readonly List<int> entered = new List<int>();

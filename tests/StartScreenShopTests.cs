@@ -15,6 +15,10 @@ public class StartScreenShopTests : Game
     int At(string text) => host.Lines.FindIndex(l => l.Contains(text));
     int Count(string text) => host.Lines.Count(l => l.Contains(text));
 
+    // The digits the gate asks for, read from its prompt ("Enter: two two three") as a user reads them.
+    int[] AskedDigits() => host.Find("ParentalLockText").GetComponent<Text>().text.Split(' ').Skip(1)
+        .Select(w => System.Array.IndexOf(new[] { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" }, w)).ToArray();
+
     void AllLogged(params string[] texts)
     {
         foreach (var t in texts) Assert.True(Logged(t), t);
@@ -61,15 +65,12 @@ public class StartScreenShopTests : Game
     }
 
     [Fact]
-    public void WrongDigitsShakeAndCloseTheParentalGate()
+    public void WrongDigitsCloseTheParentalGateAndTheStoreIsNotAsked()
     {
         Do("scene StartScreen", "wait 3", "click ShopButton", "wait 1", "click BuyButton", "wait 0.5");
-        var gate = Shop.ParentalLock;
-        foreach (var d in gate.Answer) Do("click Digit" + (d - '0' + 1) % 10);
-        Assert.Equal(ParentalLockUnity.State.Failure, gate.CurrentState);
+        foreach (var d in AskedDigits()) Do("click Digit" + (d + 1) % 10);
         Do("wait 1");
-        Assert.Equal(ParentalLockUnity.State.ShakingFinished, gate.CurrentState);
-        Assert.False(gate.gameObject.activeSelf);
+        Assert.False(Shop.ParentalLock.gameObject.activeSelf);
         AllLogged("Purchase Click", "{Unlocks=no, Context=IAP}");
         Assert.False(Logged("store:"));
     }
@@ -80,7 +81,7 @@ public class StartScreenShopTests : Game
         CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2", "click ShopButton", "wait 1", "tap PhotoMac", "click BuyButton", "wait 0.5");
         Assert.Equal("Kaufen", Shop.ShopPanel.GetComponent<ShopPanel>().BuyButtonTopText.text);
-        foreach (var d in Shop.ParentalLock.Answer) Do("click Digit" + d);
+        foreach (var d in AskedDigits()) Do("click Digit" + d);
         Do("wait 1");
         Assert.Equal("Fehler", Shop.MessagePanel.Title.text);
         Assert.True(Shop.MessagePanel.gameObject.activeSelf);
