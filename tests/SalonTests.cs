@@ -50,14 +50,21 @@ public class SalonTests : Game
     [Fact]
     public void TheClockShowsTheTimeAndTheStreetTakesTheColourOfTheHour()
     {
+        var before = DateTime.Now;
         Do("scene Salon", "wait 1.5");
-        var now = DateTime.Now;
+        var after = DateTime.Now;
         var clock = host.Find("Clock").GetComponent<Clock>();
-        float hours = (now.Hour % 12 + now.Minute / 60f) * 30, minutes = now.Minute * 6;
-        Assert.InRange((clock.hoursArm.transform.eulerAngles.z - hours + 540) % 360 - 180, -0.6f, 0.6f);
-        Assert.InRange((clock.minutesArm.transform.eulerAngles.z - minutes + 540) % 360 - 180, -6.1f, 0.1f);
-        foreach (var part in new[] { "OutdoorWalls", "OutsideObjects", "OutsideSign" })
-            Assert.Equal((Color32)clock.colors[now.Hour / 3], (Color32)host.Find(part).GetComponent<Renderer>().material.color);
+        bool Near(GameObject arm, float angle, float low, float high)
+        {
+            float d = (arm.transform.eulerAngles.z - angle + 540) % 360 - 180;
+            return d >= low && d <= high;
+        }
+        // a minute or an hour may turn during the run: the clock shows the time before it or after it
+        bool Shows(DateTime now) => Near(clock.hoursArm, (now.Hour % 12 + now.Minute / 60f) * 30, -0.6f, 0.6f)
+            && Near(clock.minutesArm, now.Minute * 6, -6.1f, 0.1f)
+            && new[] { "OutdoorWalls", "OutsideObjects", "OutsideSign" }.All(part =>
+                ((Color32)clock.colors[now.Hour / 3]).Equals((Color32)host.Find(part).GetComponent<Renderer>().material.color));
+        Assert.True(Shows(before) || Shows(after));
     }
 
     [Fact]

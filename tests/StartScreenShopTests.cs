@@ -19,24 +19,31 @@ public class StartScreenShopTests : Game
     int[] AskedDigits() => host.Find("ParentalLockText").GetComponent<Text>().text.Split(' ').Skip(1)
         .Select(w => System.Array.IndexOf(new[] { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" }, w)).ToArray();
 
+    // The device set to German for one test, and back when it ends.
+    static void InGerman(System.Action test)
+    {
+        var culture = CultureInfo.CurrentUICulture;
+        CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+        try { test(); } finally { CultureInfo.CurrentUICulture = culture; }
+    }
+
     void AllLogged(params string[] texts)
     {
         foreach (var t in texts) Assert.True(Logged(t), t);
     }
 
     [Fact]
-    public void TheStartScreenFadesInWithMusicAndShowsTheRenderedFreePhotos()
+    public void TheStartScreenFadesInWithMusicAndShowsTheRenderedFreePhotos() => InGerman(() =>
     {
-        CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-        Do("scene StartScreen", "wait 4.5");
-        AllLogged("screen: covered white", "HS2_logo plays logo_enter", "photo: rendered Mac(Clone) into PhotoMac2", "screen: clear", "news panel: shown");
-        Assert.StartsWith("[  1.0", host.Lines[At("news panel: shown")]);
-        var photos = Object.FindObjectOfType<PhotoRenderer>().photoFrames.Where(f => f.activeInHierarchy);
-        Assert.Equal(new[] { "PhotoAnton", "PhotoHavanna", "PhotoMac" }, photos.Select(f => f.name));
-        Assert.All(photos, f => Assert.True(f.GetComponent<Collider>().enabled));
-        Assert.Equal("title_de", host.Find("LocalizedTitle").GetComponent<GUITexture>().texture.name);
-        Assert.InRange(At("sound: hs2_jingle"), 0, At("sound: hs2_drumloop"));
-    }
+            Do("scene StartScreen", "wait 4.5");
+            AllLogged("screen: covered white", "HS2_logo plays logo_enter", "photo: rendered Mac(Clone) into PhotoMac2", "screen: clear", "news panel: shown");
+            Assert.StartsWith("[  1.0", host.Lines[At("news panel: shown")]);
+            var photos = Object.FindObjectOfType<PhotoRenderer>().photoFrames.Where(f => f.activeInHierarchy);
+            Assert.Equal(new[] { "PhotoAnton", "PhotoHavanna", "PhotoMac" }, photos.Select(f => f.name));
+            Assert.All(photos, f => Assert.True(f.GetComponent<Collider>().enabled));
+            Assert.Equal("title_de", host.Find("LocalizedTitle").GetComponent<GUITexture>().texture.name);
+            Assert.InRange(At("sound: hs2_jingle"), 0, At("sound: hs2_drumloop"));
+    });
 
     [Fact]
     public void PlayGoesToTheCustomersAndTheHomeButtonBackButtonAndEscapeGoBack()
@@ -76,21 +83,20 @@ public class StartScreenShopTests : Game
     }
 
     [Fact]
-    public void TheShopInTheDevicesLanguageAsksTheStoreWhichDeclines()
+    public void TheShopInTheDevicesLanguageAsksTheStoreWhichDeclines() => InGerman(() =>
     {
-        CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-        Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2", "click ShopButton", "wait 1", "tap PhotoMac", "click BuyButton", "wait 0.5");
-        Assert.Equal("Kaufen", Shop.ShopPanel.GetComponent<ShopPanel>().BuyButtonTopText.text);
-        foreach (var d in AskedDigits()) Do("click Digit" + d);
-        Do("wait 1");
-        Assert.Equal("Fehler", Shop.MessagePanel.Title.text);
-        Assert.True(Shop.MessagePanel.gameObject.activeSelf);
-        Do("click CloseButton", "wait 1");
-        Assert.False(Shop.IsVisible || Premium || IAPStore.Instance.HasPremium());
-        Assert.True(Shop.ShopButton.activeSelf);
-        AllLogged("Upsell Banner Impression", "Upsell Banner Click", "Store Impression", "Purchase Click", "{Unlocks=yes, Context=IAP}", "purchase of hairsalon2_upgrade declined");
-        Assert.False(Logged("Character Selected"));
-    }
+            Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2", "click ShopButton", "wait 1", "tap PhotoMac", "click BuyButton", "wait 0.5");
+            Assert.Equal("Kaufen", Shop.ShopPanel.GetComponent<ShopPanel>().BuyButtonTopText.text);
+            foreach (var d in AskedDigits()) Do("click Digit" + d);
+            Do("wait 1");
+            Assert.Equal("Fehler", Shop.MessagePanel.Title.text);
+            Assert.True(Shop.MessagePanel.gameObject.activeSelf);
+            Do("click CloseButton", "wait 1");
+            Assert.False(Shop.IsVisible || Premium || IAPStore.Instance.HasPremium());
+            Assert.True(Shop.ShopButton.activeSelf);
+            AllLogged("Upsell Banner Impression", "Upsell Banner Click", "Store Impression", "Purchase Click", "{Unlocks=yes, Context=IAP}", "purchase of hairsalon2_upgrade declined");
+            Assert.False(Logged("Character Selected"));
+    });
 
     // The test's own switch past the purchase: a Toggle given to the Shop as the scene is built, before it wakes.
     static void GiveTheShopAToggle(string scene, System.Action build) => Engine.RegisterScene(scene, () =>

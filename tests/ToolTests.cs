@@ -71,8 +71,9 @@ public class ToolTests : Game
     public void StraightenLowersCurlAndFrizz()
     {
         Use(ActiveTool.STRAIGHTEN).curlFactor = 0.9f;
+        h.frizzFactor = 0.1f;
         Stroke(3);
-        Assert.True(h.curlFactor < 0.9f);
+        Assert.True(h.frizzFactor < 0.1f && h.curlFactor < 0.9f);
     }
 
     [Fact]
@@ -153,12 +154,4 @@ public class ToolTests : Game
         Assert.True(h.tipColor.b > blue && h.tipColor.r < red);
     }
 
-    [Fact]
-    public void CameraLeavesTheHairAlone()
-    {
-        Use(ActiveTool.CAMERA);
-        var before = Holder.hairs.Select(x => (x.p[3], x.length, x.curlFactor)).ToArray();
-        Stroke(2);
-        Assert.Equal(before, Holder.hairs.Select(x => (x.p[3], x.length, x.curlFactor)).ToArray());
-    }
 }

@@ -21,14 +21,15 @@ public class ToolsTableTests : Game
         Do("drag 700,30 300,30 0.15", "wait 2", "drag 700,30 300,30 0.15", "wait 2");
         Assert.Equal("AccessoryPage", PageInUse());
         Do("drag 700,30 300,30 0.15", "wait 2");
-        Assert.Equal("AccessoryPage", PageInUse());
+        Assert.Equal(GameObject.Find("AccessoryPage").transform.position.x, GameObject.Find("CameraHolder").transform.position.x, 2);
     }
 
     [Fact]
     public void AToolOnAPageNotInUseOnlyDragsTheTable()
     {
-        Do("scene Salon", "wait 2", "tap Scissors", "down Camera", "up", "wait 1");
-        Assert.Equal(ActiveTool.CUT, State.activeTool);
+        // just after a swipe to the photo page the cut page's Grow is still on the screen
+        Do("scene Salon", "wait 2", "drag 700,30 300,30 0.15", "wait 0.05", "down Grow", "up", "wait 1");
+        Assert.Equal(ActiveTool.CAMERA, State.activeTool);
     }
 
     [Fact]
