@@ -3,25 +3,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None, HideAndDontSave = 61 }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
 
     public partial class Object
     {
         internal bool destroyed;
         string objName;
         public virtual string name { get => objName; set => objName = value; }
-        public HideFlags hideFlags;
         public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
         static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -51,7 +44,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation);
 
@@ -78,15 +70,10 @@ namespace UnityEngine
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
-        public Component GetComponent(string type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         public Component[] GetComponentsInChildren(Type t) => go.GetComponentsInChildren(t);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public void SendMessage(string m) => go.SendMessage(m);
-        public void SendMessage(string m, object v) => go.SendMessage(m, v);
         public void SendMessage(string m, object v, SendMessageOptions o) => go.SendMessage(m, v, o);
         public bool CompareTag(string t) => go.tag == t;
         // Called on the copy made by Instantiate, after its fields were copied: deep-copy what must not be shared.
@@ -115,17 +102,8 @@ namespace UnityEngine
     {
         internal bool awoken, started;
         internal List<Coroutine> coroutines = new List<Coroutine>();
-        internal List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return StartCoroutine(e, methodName);
-        }
         Coroutine StartCoroutine(IEnumerator routine, string name)
         {
             var c = new Coroutine { owner = this, methodName = name };
@@ -139,18 +117,7 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) StopCoroutine(c);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.stack.Contains(routine)).ToList()) StopCoroutine(c);
-        }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) StopCoroutine(c); }
-
-        public void Invoke(string method, float time) => invokes.Add((method, Time.time + time, -1));
-        public void InvokeRepeating(string method, float time, float rate) => invokes.Add((method, Time.time + time, rate));
-        public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string method) => invokes.RemoveAll(i => i.method == method);
-        public bool IsInvoking(string method) => invokes.Any(i => i.method == method);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed partial class GameObject : Object
@@ -163,10 +130,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] types) : this(name, true)
-        {
-            foreach (var t in types) AddComponent(t);
-        }
         internal GameObject(string name, bool register)
         {
             this.name = name;
@@ -179,7 +142,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
         public void SetActive(bool value)
         {
             if (activeSelfValue == value) return;
@@ -187,8 +149,6 @@ namespace UnityEngine
             activeSelfValue = value;
             if (was != activeInHierarchy) Engine.ActivationChanged(this, !was);
         }
-        public void SetActiveRecursively(bool v) { foreach (var t in transform.AllDescendants()) t.gameObject.SetActive(v); }
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type t)
@@ -200,12 +160,10 @@ namespace UnityEngine
             Engine.Added(c);
             return c;
         }
-        public Component AddComponent(string className) => AddComponent(Engine.FindType(className));
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
         public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
         public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && Engine.TypeIs(c.GetType(), type));
-        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
@@ -215,9 +173,6 @@ namespace UnityEngine
             transform.AllDescendants().Where(x => x.gameObject.activeInHierarchy)
                 .SelectMany(x => x.gameObject.components).Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray();
 
-        public void SendMessage(string m) => SendMessage(m, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string m, object v) => SendMessage(m, v, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string m, SendMessageOptions o) => SendMessage(m, null, o);
         public void SendMessage(string m, object v, SendMessageOptions o)
         {
             bool any = false;
@@ -225,10 +180,6 @@ namespace UnityEngine
                 any |= Engine.Invoke(c, m, v);
             if (!any && o == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + m + " has no receiver! (" + name + ")");
-        }
-        public void BroadcastMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.DontRequireReceiver)
-        {
-            foreach (var t in transform.AllDescendants().ToList()) t.gameObject.SendMessage(m, v, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name)
@@ -247,8 +198,6 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
         }
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 
     public partial class Transform : Component, IEnumerable
@@ -261,10 +210,8 @@ namespace UnityEngine
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentT) return;
@@ -288,7 +235,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public int GetChildCount() => children.Count;
         public Transform GetChild(int i) => children[i];
-        public int GetSiblingIndex() => parentT?.children.IndexOf(this) ?? 0;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string path)
         {
@@ -300,8 +246,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform FindChild(string path) => Find(path);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         internal IEnumerable<Transform> AllDescendants()
         {
             yield return this;
@@ -325,13 +269,8 @@ namespace UnityEngine
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition)
@@ -341,9 +280,6 @@ namespace UnityEngine
         }
         public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Rotate(Vector3 axis, float angle) => lr = lr * Quaternion.AngleAxis(angle, axis);
-        public void Translate(Vector3 d) => position += TransformDirection(d);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     }
 
     public sealed partial class GameObject

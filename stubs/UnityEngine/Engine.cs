@@ -83,7 +83,6 @@ namespace UnityEngine
             var all = Behaviours();
             foreach (var mb in all) if (Running(mb) && !mb.started) { mb.started = true; Invoke(mb, "Start"); }
             foreach (var mb in all) if (Running(mb) && mb.started) Invoke(mb, "Update");
-            foreach (var mb in Behaviours()) RunInvokes(mb);
             foreach (var mb in Behaviours()) RunCoroutines(mb, false);
             foreach (var mb in Behaviours()) if (Running(mb) && mb.started) Invoke(mb, "LateUpdate");
             MediaFrame.AfterLateUpdate();
@@ -99,17 +98,6 @@ namespace UnityEngine
         static bool Running(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.awoken && mb.go.activeInHierarchy;
         static List<MonoBehaviour> Behaviours() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-
-        static void RunInvokes(MonoBehaviour mb)
-        {
-            if (mb.destroyed || !mb.go.activeInHierarchy) return;
-            foreach (var inv in mb.invokes.Where(i => i.at <= Time.time).ToList())
-            {
-                mb.invokes.Remove(inv);
-                if (inv.repeat > 0) mb.invokes.Add((inv.method, inv.at + inv.repeat, inv.repeat));
-                Invoke(mb, inv.method);
-            }
-        }
 
         static void RunCoroutines(MonoBehaviour mb, bool endOfFrame)
         {
@@ -251,7 +239,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && mb.awoken)
             {
                 mb.StopAllCoroutines();
-                mb.invokes.Clear();
                 if (active && mb.enabled) Invoke(mb, "OnDisable");
                 Invoke(mb, "OnDestroy");
             }
@@ -349,8 +336,6 @@ namespace UnityEngine
             return v;
         }
 
-        internal static Type FindType(string name) =>
-            AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
         internal static bool TypeIs(Type t, string name) { for (; t != null; t = t.BaseType) if (t.Name == name) return true; return false; }
 
         public static void LoadScene(string name) { pendingScene = name; }
