@@ -26,12 +26,10 @@ namespace UnityEngine
 
         public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static event Action<string> Logged;
-        public static readonly List<string> LogLines = new List<string>();
         public static bool QuitRequested;
 
         public static void Log(string line)
         {
-            LogLines.Add(line);
             Logged?.Invoke(line);
         }
 
@@ -42,7 +40,7 @@ namespace UnityEngine
             for (int i = 0; i < 2; i++) foreach (var go in objects.ToList()) DestroyNow(go);
             objects.Clear(); destroyQueue.Clear(); assets.Clear(); scenes.Clear(); sceneOrder.Clear();
             pendingScene = null; pendingOp = null; pending = null; activeScene = default;
-            LogLines.Clear(); QuitRequested = false;
+            QuitRequested = false;
             Time.Reset(); Input.Reset(); MediaFrame.Reset();
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Application.temporaryCachePath = Path.Combine(dataFolder, "cache");
@@ -420,14 +418,11 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation = true;
     }
 
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public byte[] bytes => (byte[])data.Clone();
         public string text => System.Text.Encoding.UTF8.GetString(data);
@@ -445,7 +440,6 @@ namespace UnityEngine
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
     }
 
     public static class Time
@@ -454,9 +448,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; } = FrameTime;
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => time;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
         internal static void Advance() { frameCount++; deltaTime = FrameTime * timeScale; time += deltaTime; }
@@ -467,24 +458,19 @@ namespace UnityEngine
 
     public static class Input
     {
-        static bool held, wasHeld;
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
+        static bool held;
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled = true;
-        public static int touchCount => 0;
 
         // The host's side: the finger (mouse button 0) and its position, and a key held for a frame.
         public static void SetMouse(bool down, Vector2 position) { held = down; mousePosition = position; }
-        public static void PressKey(KeyCode key) { keys.Add(key); keysDown.Add(key); }
+        public static void PressKey(KeyCode key) { keys.Add(key); }
 
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
         public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        internal static void EndFrame() { wasHeld = held; keys.Clear(); keysDown.Clear(); }
-        internal static void Reset() { held = wasHeld = false; mousePosition = Vector3.zero; keys.Clear(); keysDown.Clear(); }
+        internal static void EndFrame() { keys.Clear(); }
+        internal static void Reset() { held = false; mousePosition = Vector3.zero; keys.Clear(); }
     }
 
     public static class Screen
@@ -494,7 +480,7 @@ namespace UnityEngine
         public static float dpi = 132;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { Android = 11 }
 
     public enum SystemLanguage
     {
@@ -508,11 +494,9 @@ namespace UnityEngine
     {
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "hairsalon2", "persistent");
         public static string temporaryCachePath = Path.Combine(Path.GetTempPath(), "hairsalon2", "cache");
-        public static string dataPath => AppContext.BaseDirectory;
         public static string bundleIdentifier = "com.draletra.hairsalon2free";
         public static string version = "1.0";
         public static int targetFrameRate = -1;
-        public static bool isEditor => false;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static SystemLanguage systemLanguage
         {
@@ -527,7 +511,6 @@ namespace UnityEngine
         }
         public static void Quit() { Engine.QuitRequested = true; Engine.Log("application: quit"); }
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-        public static void OpenURL(string url) => Engine.Log("application: open url " + url);
     }
 
     public static class PlayerPrefs
@@ -539,30 +522,19 @@ namespace UnityEngine
         public static void Save() { Directory.CreateDirectory(Application.persistentDataPath); File.WriteAllText(FilePath, JsonConvert.SerializeObject(prefs)); }
         static void Set(string k, object v) { prefs[k] = v; Save(); }
         public static void SetInt(string k, int v) => Set(k, v);
-        public static void SetFloat(string k, float v) => Set(k, v);
         public static void SetString(string k, string v) => Set(k, v);
         public static int GetInt(string k, int d = 0) => prefs.TryGetValue(k, out var v) && (v is long || v is int) ? Convert.ToInt32(v) : d;
-        public static float GetFloat(string k, float d = 0) => prefs.TryGetValue(k, out var v) && (v is double || v is float) ? Convert.ToSingle(v) : d;
         public static string GetString(string k, string d = "") => prefs.TryGetValue(k, out var v) && v is string s ? s : d;
-        public static bool HasKey(string k) => prefs.ContainsKey(k);
-        public static void DeleteKey(string k) { prefs.Remove(k); Save(); }
-        public static void DeleteAll() { prefs.Clear(); Save(); }
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         public static void Log(object m) => Engine.Log("debug: " + m);
-        public static void Log(object m, Object context) => Log(m);
-        public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
         public static void LogWarning(object m) => Engine.Log("warning: " + m);
-        public static void LogWarning(object m, Object context) => LogWarning(m);
         public static void LogWarningFormat(string f, params object[] a) => LogWarning(string.Format(f, a));
         public static void LogError(object m) => Engine.Log("error: " + m);
-        public static void LogError(object m, Object context) => LogError(m);
         public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
         public static void LogException(Exception e) => Engine.Log("exception: " + e.GetType().Name + ": " + e.Message);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
     }
 }
 

@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
         public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         public RenderTexture targetTexture;
         float aspectSet;
@@ -25,7 +23,6 @@ namespace UnityEngine
             get => aspectSet > 0 ? aspectSet : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
             set => aspectSet = value;
         }
-        public void ResetAspect() => aspectSet = 0;
 
         // A screen point as a point in the camera's own space (looking down +z) at the given depth.
         Vector3 ScreenToLocal(Vector3 p, float z)
@@ -77,17 +74,14 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 
         // The nearest hit among the enabled colliders of active GameObjects whose layer is in the mask.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -107,7 +101,6 @@ namespace UnityEngine
     {
         bool isOn = true;
         public bool enabled { get => isOn; set => isOn = value; }
-        public bool isTrigger;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
@@ -210,18 +203,14 @@ namespace UnityEngine
     // Immediate-mode drawing: nothing is drawn.
     public static class GL
     {
-        public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
+        public const int QUADS = 7;
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadPixelMatrix() { }
-        public static void LoadOrtho() { }
         public static void Viewport(Rect pixelRect) { }
         public static void Begin(int mode) { }
         public static void End() { }
         public static void Vertex3(float x, float y, float z) { }
-        public static void Vertex(Vector3 v) { }
-        public static void TexCoord2(float x, float y) { }
-        public static void Color(Color c) { }
     }
 
     public static class QualitySettings

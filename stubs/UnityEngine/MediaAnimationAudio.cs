@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     public class AnimationClip : Object
@@ -26,7 +26,6 @@ namespace UnityEngine
         readonly List<Transform> mixing = new List<Transform>();
 
         public string name { get; set; }
-        public AnimationClip clip => clipRef;
         public float length => clipRef != null ? clipRef.length : 0f;
         public int layer;
         public float weight;
@@ -69,20 +68,9 @@ namespace UnityEngine
             get => spd;
             set { owner.Sync(); Rebase(Time.time); spd = value; }
         }
-        public bool enabled
-        {
-            get { owner.Sync(); return on; }
-            set
-            {
-                owner.Sync();
-                if (value == on) return;
-                if (value) owner.Start(this, Time.time); else { Rebase(Time.time); on = false; }
-            }
-        }
 
         public void AddMixingTransform(Transform mix) => AddMixingTransform(mix, true);
         public void AddMixingTransform(Transform mix, bool recursive) { if (!mixing.Contains(mix)) mixing.Add(mix); }
-        public void RemoveMixingTransform(Transform mix) => mixing.Remove(mix);
 
         internal AnimationState CopyFor(Animation a) =>
             new AnimationState { owner = a, clipRef = clipRef, name = name, wrapMode = clipRef != null ? clipRef.wrapMode : WrapMode.Default };
@@ -115,17 +103,13 @@ namespace UnityEngine
             AddClip(new AnimationClip { name = name, length = length, wrapMode = wrapMode }, name);
             return this[name];
         }
-        public void RemoveClip(string name) { Stop(name); states.RemoveAll(s => s.name == name); }
-        public int GetClipCount() => states.Count;
 
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator<AnimationState> GetEnumerator() => states.ToList().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public bool isPlaying { get { Sync(); return states.Any(s => s.on); } }
-        public bool IsPlaying(string name) { Sync(); var s = this[name]; return s != null && s.on; }
 
-        public bool Play() => clip != null && Play(clip.name);
         public bool Play(string name)
         {
             Sync();
@@ -153,7 +137,6 @@ namespace UnityEngine
             Start(s, now);
         }
 
-        public AnimationState CrossFadeQueued(string name) => CrossFadeQueued(name, 0.3f, QueueMode.CompleteOthers);
         public AnimationState CrossFadeQueued(string name, float fadeLength) => CrossFadeQueued(name, fadeLength, QueueMode.CompleteOthers);
         // CompleteOthers: starts once nothing else plays in its layer. The queued state is the named state itself.
         public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode queue)
@@ -166,7 +149,6 @@ namespace UnityEngine
             StartQueued(Time.time);
             return s;
         }
-        public AnimationState PlayQueued(string name) => CrossFadeQueued(name, 0f);
 
         public void Stop()
         {
@@ -174,14 +156,6 @@ namespace UnityEngine
             queue.Clear();
             foreach (var s in states) StopState(s);
         }
-        public void Stop(string name)
-        {
-            Sync();
-            queue.RemoveAll(q => q.state.name == name);
-            var s = this[name];
-            if (s != null) StopState(s);
-        }
-        public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
 
         // Stopping rewinds, as in Unity.
         static void StopState(AnimationState s)
@@ -300,16 +274,6 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                if (!isPlaying) return 0f;
-                float t = (Time.time - startClock) * System.Math.Abs(pitch);
-                return loop && playingClip.length > 0 ? t % playingClip.length : t;
-            }
-        }
-
         bool Muted => mute || AudioListener.volume <= 0 || AudioListener.pause;
 
         public void Play()
@@ -319,13 +283,6 @@ namespace UnityEngine
             playing = true;
             playingClip = clip;
             startClock = Time.time;
-            Engine.Log("sound: " + clip.name + (Muted ? " (muted)" : ""));
-        }
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null || !isActiveAndEnabled) return;
             Engine.Log("sound: " + clip.name + (Muted ? " (muted)" : ""));
         }
 
@@ -352,9 +309,7 @@ namespace UnityEngine
         float startClock;
 
         public bool isPlaying => playing && Time.time - startClock < duration;
-        public bool isStopped => !isPlaying;
         public bool IsAlive() => isPlaying;
-        public bool IsAlive(bool withChildren) => isPlaying;
 
         public void Play()
         {
@@ -364,7 +319,6 @@ namespace UnityEngine
             Engine.Log("particles: " + gameObject.name);
         }
         public void Stop() => playing = false;
-        public void Clear() { }
 
         internal override void EngineOnEnable()
         {

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+    public enum SkinQuality { Bone1 = 1 }
 
     public class Renderer : Component
     {
@@ -67,8 +67,6 @@ namespace UnityEngine
         public void SetVertexCount(int count) => Array.Resize(ref positions, Math.Max(0, count));
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
-        public int positionCount => positions.Length;
     }
 
     public class Shader : Object
@@ -99,10 +97,7 @@ namespace UnityEngine
         public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
         public void SetTexture(string n, Texture t) => Set(n, t);
         public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? v as Texture : null;
-        public void SetFloat(string n, float f) => Set(n, f);
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0f;
         public void SetMatrix(string n, Matrix4x4 m) => Set(n, m);
-        public Matrix4x4 GetMatrix(string n) => props.TryGetValue(n, out var v) && v is Matrix4x4 m ? m : Matrix4x4.identity;
         public bool SetPass(int pass) => true;
     }
 
@@ -126,8 +121,6 @@ namespace UnityEngine
         public Mesh() { name = ""; }
 
         public Bounds bounds { get; set; }
-        public int vertexCount => verts.Length;
-        public int subMeshCount => subMeshes.Length;
 
         public Vector3[] vertices
         {
@@ -175,7 +168,6 @@ namespace UnityEngine
             get => subMeshes.SelectMany(s => s).ToArray();
             set { var t = Checked(value); if (t != null) subMeshes = new[] { t }; }
         }
-        public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
         public void SetTriangles(int[] triangles, int submesh)
         {
             var t = Checked(triangles);
@@ -195,12 +187,6 @@ namespace UnityEngine
                 return null;
             }
             return t;
-        }
-
-        public void Clear()
-        {
-            verts = new Vector3[0]; norms = new Vector3[0]; uvs = new Vector2[0]; cols = new Color[0];
-            weights = new BoneWeight[0]; subMeshes = new[] { new int[0] }; bounds = default;
         }
 
         public void RecalculateBounds()
@@ -251,9 +237,9 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, Default = 7 }
-    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+    public enum RenderTextureFormat { Default = 7 }
+    public enum RenderTextureReadWrite { Default = 0 }
 
     public class Texture : Object
     {
@@ -279,20 +265,9 @@ namespace UnityEngine
         public override int height => h;
         bool HasAlpha => format != TextureFormat.RGB24 && format != TextureFormat.RGB565;
 
-        // Row 0 is the bottom row, as in Unity; coordinates outside repeat.
-        int Index(int x, int y) => ((y % h + h) % h) * w + ((x % w + w) % w);
         Color32 Stored(Color32 c) { if (!HasAlpha) c.a = 255; return c; }
 
-        public Color GetPixel(int x, int y) => w == 0 || h == 0 ? Color.clear : (Color)px[Index(x, y)];
-        public void SetPixel(int x, int y, Color color) { if (w > 0 && h > 0) px[Index(x, y)] = Stored(color); }
-        public Color[] GetPixels() => px.Select(c => (Color)c).ToArray();
-        public void SetPixels(Color[] colors) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Stored(colors[i]); }
-        public Color32[] GetPixels32() => (Color32[])px.Clone();
-        public void SetPixels32(Color32[] colors) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Stored(colors[i]); }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int width, int height) { w = width; h = height; px = new Color32[w * h]; return true; }
 
         // From RenderTexture.active, or the screen (black: nothing is drawn) when none is active.
         public void ReadPixels(Rect source, int destX, int destY)
@@ -426,7 +401,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        static readonly List<RenderTexture> free = new List<RenderTexture>();
         public static RenderTexture active;
 
         int w, h;
@@ -445,12 +419,7 @@ namespace UnityEngine
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0,
             RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
-        {
-            var t = free.FirstOrDefault(r => r && r.w == width && r.h == height && r.depth == depthBuffer && r.format == format);
-            if (t != null) { free.Remove(t); return t; }
-            return new RenderTexture(width, height, depthBuffer, format);
-        }
-        public static void ReleaseTemporary(RenderTexture temp) { if (temp && !free.Contains(temp)) free.Add(temp); }
+            => new RenderTexture(width, height, depthBuffer, format);
 
         internal void Fill(Color c)
         {
@@ -459,7 +428,7 @@ namespace UnityEngine
             for (int i = 0; i < px.Length; i++) px[i] = v;
         }
         internal Color32 Pixel(int x, int y) => px == null ? new Color32(0, 0, 0, 0) : px[y * w + x];
-        internal static void ResetAll() { free.Clear(); active = null; }
+        internal static void ResetAll() { active = null; }
     }
 
     public struct WebCamDevice

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
     }
 
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) => listeners.Add(a);
         public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 v) { foreach (var l in listeners.ToList()) l(v); }
     }
 }
@@ -41,7 +38,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem) { }
-        public Vector2 position;
         public GameObject pointerPress;
     }
 
@@ -84,38 +80,15 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
+    // Nothing is drawn and nothing reads the alpha back: alphas and fades are accepted and forgotten.
     public class CanvasRenderer : Component
     {
-        float alpha = 1;
-        public void SetAlpha(float a) { alpha = a; var g = GetComponent<Graphic>(); if (g != null) g.fadeTime = -1; }
-        public float GetAlpha() => GetComponent<Graphic>()?.CurrentAlpha() ?? alpha;
-        internal float Alpha { get => alpha; set => alpha = value; }
+        public void SetAlpha(float a) { }
     }
 
     public class Graphic : UIBehaviour
     {
-        public Color color = Color.white;
-        internal float fadeFrom, fadeTo, fadeStart, fadeTime = -1;
-
-        CanvasRenderer Canvas => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-        public CanvasRenderer canvasRenderer => Canvas;
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            fadeFrom = Canvas.Alpha; fadeTo = alpha; fadeStart = Time.time; fadeTime = duration;
-        }
-
-        // The alpha that the fade has reached by now.
-        internal float CurrentAlpha()
-        {
-            if (fadeTime >= 0)
-            {
-                float t = fadeTime <= 0 ? 1 : Mathf.Clamp01((Time.time - fadeStart) / fadeTime);
-                Canvas.Alpha = Mathf.Lerp(fadeFrom, fadeTo, t);
-                if (t >= 1) fadeTime = -1;
-            }
-            return Canvas.Alpha;
-        }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public class Text : Graphic
