@@ -35,14 +35,14 @@ public class StartScreenShopTests : Game
     [Fact]
     public void TheStartScreenFadesInWithMusicAndShowsTheRenderedFreePhotos() => InGerman(() =>
     {
-            Do("scene StartScreen", "wait 4.5");
-            AllLogged("screen: covered white", "HS2_logo plays logo_enter", "photo: rendered Mac(Clone) into PhotoMac2", "screen: clear", "news panel: shown");
-            Assert.StartsWith("[  1.0", host.Lines[At("news panel: shown")]);
-            var photos = Object.FindObjectOfType<PhotoRenderer>().photoFrames.Where(f => f.activeInHierarchy);
-            Assert.Equal(new[] { "PhotoAnton", "PhotoHavanna", "PhotoMac" }, photos.Select(f => f.name));
-            Assert.All(photos, f => Assert.True(f.GetComponent<Collider>().enabled));
-            Assert.Equal("title_de", host.Find("LocalizedTitle").GetComponent<GUITexture>().texture.name);
-            Assert.InRange(At("sound: hs2_jingle"), 0, At("sound: hs2_drumloop"));
+        Do("scene StartScreen", "wait 4.5");
+        AllLogged("screen: covered white", "HS2_logo plays logo_enter", "photo: rendered Mac(Clone) into PhotoMac2", "screen: clear", "news panel: shown");
+        Assert.StartsWith("[  1.0", host.Lines[At("news panel: shown")]);
+        var photos = Object.FindObjectOfType<PhotoRenderer>().photoFrames.Where(f => f.activeInHierarchy);
+        Assert.Equal(new[] { "PhotoAnton", "PhotoHavanna", "PhotoMac" }, photos.Select(f => f.name));
+        Assert.All(photos, f => Assert.True(f.GetComponent<Collider>().enabled));
+        Assert.Equal("title_de", host.Find("LocalizedTitle").GetComponent<GUITexture>().texture.name);
+        Assert.InRange(At("sound: hs2_jingle"), 0, At("sound: hs2_drumloop"));
     });
 
     [Fact]
@@ -85,17 +85,17 @@ public class StartScreenShopTests : Game
     [Fact]
     public void TheShopInTheDevicesLanguageAsksTheStoreWhichDeclines() => InGerman(() =>
     {
-            Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2", "click ShopButton", "wait 1", "tap PhotoMac", "click BuyButton", "wait 0.5");
-            Assert.Equal("Kaufen", Shop.ShopPanel.GetComponent<ShopPanel>().BuyButtonTopText.text);
-            foreach (var d in AskedDigits()) Do("click Digit" + d);
-            Do("wait 1");
-            Assert.Equal("Fehler", Shop.MessagePanel.Title.text);
-            Assert.True(Shop.MessagePanel.gameObject.activeSelf);
-            Do("click CloseButton", "wait 1");
-            Assert.False(Shop.IsVisible || Premium || IAPStore.Instance.HasPremium());
-            Assert.True(Shop.ShopButton.activeSelf);
-            AllLogged("Upsell Banner Impression", "Upsell Banner Click", "Store Impression", "Purchase Click", "{Unlocks=yes, Context=IAP}", "purchase of hairsalon2_upgrade declined");
-            Assert.False(Logged("Character Selected"));
+        Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2", "click ShopButton", "wait 1", "tap PhotoMac", "click BuyButton", "wait 0.5");
+        Assert.Equal("Kaufen", Shop.ShopPanel.GetComponent<ShopPanel>().BuyButtonTopText.text);
+        foreach (var d in AskedDigits()) Do("click Digit" + d);
+        Do("wait 1");
+        Assert.Equal("Fehler", Shop.MessagePanel.Title.text);
+        Assert.True(Shop.MessagePanel.gameObject.activeSelf);
+        Do("click CloseButton", "wait 1");
+        Assert.False(Shop.IsVisible || Premium || IAPStore.Instance.HasPremium());
+        Assert.True(Shop.ShopButton.activeSelf);
+        AllLogged("Upsell Banner Impression", "Upsell Banner Click", "Store Impression", "Purchase Click", "{Unlocks=yes, Context=IAP}", "purchase of hairsalon2_upgrade declined");
+        Assert.False(Logged("Character Selected"));
     });
 
     // The test's own switch past the purchase: a Toggle given to the Shop as the scene is built, before it wakes.

@@ -153,5 +153,4 @@ public class ToolTests : Game
         Stroke(4);
         Assert.True(h.tipColor.b > blue && h.tipColor.r < red);
     }
-
 }
