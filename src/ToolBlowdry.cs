@@ -6,9 +6,6 @@ public class ToolBlowdry : ToolImplementation {
 
 	private bool isBlowing;
 
-	public ToolBlowdry () {
-	}
-
 	public override void Initialize () {
 		isBlowing = false;
 	}

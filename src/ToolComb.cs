@@ -2,15 +2,6 @@ using UnityEngine;
 
 public class ToolComb : ToolImplementation {
 
-	public ToolComb () {
-	}
-
-	public override void Initialize () {
-	}
-
-	public override void SetActive (bool active) {
-	}
-
 	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
 		bool anyActionMade = false;
 

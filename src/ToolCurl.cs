@@ -2,17 +2,6 @@ using UnityEngine;
 
 public class ToolCurl : ToolCurlStraightenFrizz {
 
-	public ToolCurl () {
-	}
-
-	public override void Initialize () {
-		base.Initialize ();
-	}
-
-	public override void SetActive (bool active) {
-		base.SetActive (active);
-	}
-
 	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
 		for (int i = 0; i < room.hairCount; i++) {
 			Curl (mousePosition, room.hairs[i], dt);

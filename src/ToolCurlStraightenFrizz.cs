@@ -6,9 +6,6 @@ public class ToolCurlStraightenFrizz : ToolImplementation {
 
 	private bool isStyling;
 
-	public ToolCurlStraightenFrizz () {
-	}
-
 	public override void Initialize () {
 		isStyling = false;
 	}

@@ -4,9 +4,6 @@ public class ToolCut : ToolImplementation {
 	//strands cut during the current move; a move cuts at most SharedGameState.numberOfCutoffs strands
 	public int cutoffs;
 
-	public ToolCut () {
-	}
-
 	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
 		cutoffs = 0;
 		bool didCutAnyHair = false;

@@ -5,12 +5,6 @@ public class ToolGrow : ToolImplementation {
 
 	private const float growSpeed = 0.5f;
 
-	public ToolGrow () {
-	}
-
-	public override void Initialize () {
-	}
-
 	public override void SetActive (bool active) {
 		if (!active) {
 			room.toolSounds.grow.Stop ();

@@ -9,9 +9,6 @@ public class ToolPaint : ToolImplementation {
 
 	private bool isSpraying;
 
-	public ToolPaint () {
-	}
-
 	public override void Initialize () {
 		isSpraying = false;
 	}

@@ -9,9 +9,6 @@ public class ToolRazor : ToolImplementation {
 
 	private bool isShaving;
 
-	public ToolRazor () {
-	}
-
 	public override void Initialize () {
 		isShaving = false;
 	}
