@@ -23,7 +23,7 @@ public class Accessories : MonoBehaviour {
 
 	private void onFingerDown (int fingerIndex, Vector2 fingerPos) {
 		GameObject picked = FingerUtils.PickObject(fingerPos);
-		if (picked == null) {
+		if (picked == null || isDraggingAccessory) {
 			return;
 		}
 

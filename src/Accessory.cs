@@ -186,9 +186,8 @@ public class Accessory : MonoBehaviour
         
         if(belongsToBackHair){
 			newPos.z -= 0.12f;
-        } else {
-            gameObject.transform.position = newPos;
-		}
+        }
+        gameObject.transform.position = newPos;
         gameObject.transform.rotation = Quaternion.Euler (0, 0, hairRotation() - initialAngle);
     }
 	

@@ -324,6 +324,9 @@ public class CharacterAnimation : MonoBehaviour
         if (!canAnimate)
             return;
 
+        // the photo face holds still at speed zero and would never let the queued idle start
+        GetComponent<Animation>().Stop("photo_faces");
+
         foreach (var repeatingAnimation in this.repeatingAnimations)
         {
             repeatingAnimation.stopAnimation();

@@ -258,14 +258,14 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 		
 			if (UnityEngine.Random.value > 0.8) {
 				
-				int r = (int)(UnityEngine.Random.value * hairCount);
+				int r = UnityEngine.Random.Range(0, hairCount);
 				
 				hairs[r].UpdateWetParticle();
 			}
 		
 		if (UnityEngine.Random.value > 0.9) {
 				
-			int r = (int)(UnityEngine.Random.value * hairCount);
+			int r = UnityEngine.Random.Range(0, hairCount);
 			
 			hairs[r].PlayShampooParticle();
 		}
@@ -394,6 +394,7 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 		}
 
 		var rects = getCornersForObject(hatComponent.gameObject);
+		for (int i = 0; i < 4; i ++) rects[i].z = 0;
 		
 		foreach(GameObject target in targets)
 		{

@@ -12,7 +12,7 @@ public class CharacterSounds : MonoBehaviour {
 	
 	void OnEnable ()
 	{
-		soundSource = gameObject.AddComponent<AudioSource>();							
+		if (soundSource == null) soundSource = gameObject.AddComponent<AudioSource>();							
 	}
 
 	void PlaySound(string clipName)
@@ -64,7 +64,7 @@ public class CharacterSounds : MonoBehaviour {
 		}		
 		
 		StopCoroutine("playSoundInfo");
-		StartCoroutine(playSoundInfo(soundInfo));
+		StartCoroutine("playSoundInfo", soundInfo);
 	}
 
 	IEnumerator playSoundInfo(CharacterSoundInfo soundInfo)

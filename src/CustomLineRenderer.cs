@@ -151,7 +151,7 @@ public class CustomLineRenderer : MonoBehaviour {
 	
 	public void SetColor(Color32 aStart, Color32 aEnd)
 	{
-		for (int i = 1; i < vertexCount; i++)
+		for (int i = 0; i < vertexCount; i++)
 		{
 			m_Points[i].color = Color32.Lerp(aStart, aEnd, (float) i / (float) (vertexCount - 1));
 			colors[i * 2 + indexOffset] = colors[i * 2 + 1 + indexOffset] = m_Points[i].color;

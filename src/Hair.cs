@@ -453,8 +453,9 @@ public class Hair : MonoBehaviour {
 	}
 
 	private void FallAway(GameObject piece, float seconds, float distance) {
-		// removed in any case, even if this strand goes first
+		// removed in any case, even if this strand goes first, and its mesh with it
 		Destroy(piece, seconds + 0.1f);
+		Destroy(piece.GetComponent<MeshFilter>().sharedMesh, seconds + 0.1f);
 
 		if (gameObject.activeInHierarchy) {
 			StartCoroutine(Fall(piece, seconds, distance));

@@ -38,7 +38,7 @@ public class MeshMerger : MonoBehaviour {
 		Matrix4x4[] bindPoses = new Matrix4x4[meshFilters.Length];
 		BoneWeight[] weights = new BoneWeight[vertexCount];
 		int[] triangles = new int[indexCount];
-		Vector2[] uvs = new Vector2[uvCount];
+		Vector2[] uvs = new Vector2[vertexCount];
 		Color32[] colors = new Color32[vertexCount];
 
 		int vertexOffset = 0;
@@ -49,6 +49,7 @@ public class MeshMerger : MonoBehaviour {
 		int colorIndex = 0;
 
 		foreach (MeshFilter filter in meshFilters) {
+			colorIndex = uvOffset = vertexOffset;	// a mesh without colours or uvs leaves its vertices' blank
 			foreach (int val in filter.mesh.triangles) {
 				triangles[indexOffset++] = val + vertexOffset;
 			}

@@ -99,11 +99,11 @@ public class ToolCut : ToolImplementation {
 		/*---- the part beyond the cut falls, and takes what hangs on it along ----*/
 		int firstFallingIndex = cutSegment + 1;
 		hair.PlayHairCutoffFromIndex (firstFallingIndex);
-		hair.tryRemoveAccessoriesAboveIndex (firstFallingIndex);
+		hair.tryRemoveAccessoriesAboveIndex (cutSegment);
 
 		for (int i = hair.shampooParticles.Count - 1; i >= 0; i--) {
 			ShampooParticle bubble = hair.shampooParticles [i];
-			if (bubble != null && bubble.pointIndex > firstFallingIndex) {
+			if (bubble != null && bubble.pointIndex >= firstFallingIndex) {
 				hair.shampooParticles.RemoveAt (i);
 				bubble.Kill ();
 			}

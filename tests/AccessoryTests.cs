@@ -14,11 +14,16 @@ public class AccessoryTests : Game
         return (int)p.x + "," + (int)p.y;
     }
 
-    [Fact]
-    public void AClipDroppedOnAStrandStaysOnItAndFollowsIt()
+    // a front strand, and a back one (whose accessory sits a little further back) laid clear of the front ones
+    [Theory]
+    [InlineData("hair_05", 0)]
+    [InlineData("hair_18", 0.6f)]
+    public void AClipDroppedOnAStrandStaysOnItAndFollowsIt(string name, float layClear)
     {
         OpenTheBox();
-        Hair strand = Strand("hair_05");
+        Hair strand = Strand(name);
+        strand.p[3] += new Vector2(0, layClear);
+        strand.UpdatePositions();
         Do("drag Clip " + At(strand, 12) + " 0.5", "wait 0.5");
         Accessory clip = Spawned("Clip");
         Assert.Contains(clip, strand.accessories);

@@ -18,7 +18,7 @@ public class SalonTests : Game
         Do(PhotoPage);
         Do("tap Camera", "wait 0.3", "tap Camera", "wait 4");
         Assert.Single(host.Lines, l => l.Contains("sound: camera_action"));
-        Assert.True(Logged("plays photo_faces"));
+        Assert.Contains(host.Lines.SkipWhile(l => !l.Contains("plays photo_faces")), l => l.Contains("plays idle"));
         Assert.True(Logged("Character Screenshot Taken {name=Anton, background=PhotoBoothBg1}"));
         Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Gallery"), "*.png"));
         Assert.True(Logged("photobooth_photo plays photo_slide"));

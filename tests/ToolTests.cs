@@ -49,6 +49,9 @@ public class ToolTests : Game
         Do($"down {a.x - d.y},{a.y + d.x}", "wait 0.05", $"move {a.x + d.y},{a.y - d.x}", "wait 0.05", "up", "wait 0.1");
         Assert.True(h.length < length * 0.8f);
         Assert.All(far, f => Assert.Equal(f.Value, f.Key.length));
+        var fallingPiece = host.Find("HairCutoff").GetComponent<MeshFilter>().sharedMesh;
+        Do("wait 1");
+        Assert.True(fallingPiece == null, "the falling piece's mesh goes with it");
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -104,6 +105,10 @@ namespace UnityEngine
         internal List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
+        // By name, as StopCoroutine(string) can stop it: the method is found on the script's own class.
+        public Coroutine StartCoroutine(string methodName, object value = null) => StartCoroutine((IEnumerator)GetType()
+            .GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .Invoke(this, value == null ? null : new[] { value }), methodName);
         Coroutine StartCoroutine(IEnumerator routine, string name)
         {
             var c = new Coroutine { owner = this, methodName = name };

@@ -156,6 +156,12 @@ namespace UnityEngine
             queue.Clear();
             foreach (var s in states) StopState(s);
         }
+        public void Stop(string name)
+        {
+            Sync();
+            if (this[name] is AnimationState s) StopState(s);
+            StartQueued(Time.time);
+        }
 
         // Stopping rewinds, as in Unity.
         static void StopState(AnimationState s)
