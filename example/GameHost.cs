@@ -111,7 +111,8 @@ namespace Example
                     Click(arg);
                     break;
                 case "key":
-                    if (Enum.TryParse(arg, true, out KeyCode key)) { Input.PressKey(key); Engine.Step(); }
+                    if (a.Length > 1 && Enum.TryParse(a[1], true, out KeyCode key))
+                        for (int f = a.Length > 2 ? (int)Math.Round(float.Parse(a[2], CultureInfo.InvariantCulture) * 60) : 1; f > 0; f--) { Input.PressKey(key); Engine.Step(); }
                     else Print("error: unknown key " + arg);
                     break;
                 case "show":

@@ -56,9 +56,10 @@ public static class AnimationExtentions
 	public static void StartParticles<T>(this T gameObject, string name) where T: MonoBehaviour
 	{
 		RemoveParticles();
-		GameObject stars = Object.Instantiate(Resources.Load<GameObject>(name));
+		GameObject stars = Resources.Load<GameObject>(name);
+		if (stars != null) stars = Object.Instantiate(stars);
 		float distance = 1f;
-		Transform tr = stars.GetComponent<Transform>();
+		Transform tr = stars != null ? stars.GetComponent<Transform>() : null;
 		Camera cam = Camera.main;
 		if (stars == null || tr == null || cam == null)
 		{

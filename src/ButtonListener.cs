@@ -6,7 +6,7 @@ public class ButtonListener : MonoBehaviour {
     private bool isHighlighted;
     
     private void OnEnable() {
-        StartCoroutine(enableTouch());
+        StartCoroutine("enableTouch");
     }
     
     IEnumerator enableTouch() {
@@ -17,6 +17,7 @@ public class ButtonListener : MonoBehaviour {
     }
     
     private void OnDisable() {
+        StopCoroutine("enableTouch");
         FingerGestures.OnFingerDown -=new FingerGestures.FingerDownEventHandler(FingerGestures_OnFingerDown);
         FingerGestures.OnFingerUp -=new FingerGestures.FingerUpEventHandler(FingerGestures_OnFingerUp);
         FingerGestures.OnFingerMove -= new FingerGestures.FingerMoveEventHandler(FingerGestures_OnFingerMove);

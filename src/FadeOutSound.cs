@@ -35,12 +35,12 @@ public class FadeOutSound : MonoBehaviour
 
     public void Fade( float time )
     {        
-        StartCoroutine( tickFade( time ) );
+        StartCoroutine( "tickFade", time );
     }
 
     public void FadeIn( float time )
     {
-        StartCoroutine( tickFadeIn( time ) );
+        StartCoroutine( "tickFadeIn", time );
     }
 
     public void Cancel()

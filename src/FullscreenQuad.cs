@@ -23,8 +23,8 @@ public class FullscreenQuad : MonoBehaviour
 
 		GL.PushMatrix();
 
-	    m_Material.SetPass (0);
 	    m_Material.color = color;
+	    m_Material.SetPass (0);
 		
 	    GL.LoadPixelMatrix();
 

@@ -37,6 +37,7 @@ public class PhotoRenderer : MonoBehaviour, IFreemiumStateListener {
 
         Destroy(renderNode);
 
+        renderTextures.ForEach(RenderTexture.ReleaseTemporary);
         renderTextures.Clear();
         characterPhotos.Clear();
         renderTextures = null;
@@ -213,6 +214,7 @@ public class PhotoRenderer : MonoBehaviour, IFreemiumStateListener {
 
         RenderTexture texture = getRenderTexture();
         renderCamera.targetTexture = texture;
+        renderTextures.Add(texture);
 
         photo.photo.GetComponent<Renderer>().material.mainTexture = texture;
         renderCamera.enabled = true;

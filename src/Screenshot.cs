@@ -24,6 +24,7 @@ public class Screenshot : MonoBehaviour {
 		tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		
 		byte[] bytes = tex.EncodeToPNG();
+		Destroy(tex);
 		
 		File.WriteAllBytes(filename, bytes);
 		

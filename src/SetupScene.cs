@@ -29,7 +29,7 @@ public class SetupScene : MonoBehaviour {
 	    touchHandler.toolsTable = toolsTableScript;
 
         GameObject debug = GameObject.Find("Debug");
-        if(debug.activeSelf) debug.AddComponent<SaveHair>();
+        if(debug != null && debug.activeSelf) debug.AddComponent<SaveHair>();
 	}
 
 }

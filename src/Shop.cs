@@ -41,7 +41,7 @@ public class Shop : MonoBehaviour, ParentalLockUnity.IStateChangeListener, IPurc
 
     private bool IsPremium { get { return SharedGameState.Instance.FreemiumState == FreemiumState.Premium; } }
     public bool IsVisible { get { return state.IsSet(ShopState.Appearing | ShopState.Visible | ShopState.Disappearing); } }
-    public bool IgnoresTouch { get { return eventSystem.enabled; } set { eventSystem.enabled = !value; } }
+    public bool IgnoresTouch { get { return !eventSystem.enabled; } set { eventSystem.enabled = !value; } }
     public string Locale { get { return LanguageHelpers.GetLocalizationCode(); } }
 
     private ShopState state;

@@ -130,12 +130,12 @@ public class ShopAnimations : MonoBehaviour
 
     private void OnAnimationCompletion()
     {
+        state = AnimationState.Idle;
+
         if (completion != null)
         {
             completion();
         }
-
-        state = AnimationState.Idle;
     }
 
     private void RestorePositionAndScale()

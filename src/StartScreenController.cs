@@ -406,7 +406,7 @@ public class StartScreenController : MonoBehaviour
 		}
 		
 		//android backbutton pressed
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (homeButton.enabled) {
 				if (!shop.IsVisible) {

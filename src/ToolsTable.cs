@@ -227,6 +227,7 @@ public class ToolsTable : MonoBehaviour, IFreemiumStateListener
 			Tool toolHolderScript = toolHolder.GetComponent("Tool") as Tool;
 			if (toolHolderScript != null && toolHolderScript.InstantOn)
 			{
+				isDragging = false;	// the touch goes to the tool: no touch up comes back here
 				return false;
 			}
 			

@@ -7,7 +7,7 @@ public class ToolsTableButton : MonoBehaviour {
 	private bool isHighlighted;
 
 	private void OnEnable(){
-		StartCoroutine(enableTouch());
+		StartCoroutine("enableTouch");
 		
 	}
 	
@@ -19,6 +19,7 @@ public class ToolsTableButton : MonoBehaviour {
 	}
 
 	private void OnDisable(){
+		StopCoroutine("enableTouch");
 		FingerGestures.OnFingerDown -= FingerGestures_OnFingerDown;
 		FingerGestures.OnFingerUp -= FingerGestures_OnFingerUp;
 		FingerGestures.OnFingerMove -= FingerGestures_OnFingerMove;
@@ -73,7 +74,10 @@ public class ToolsTableButton : MonoBehaviour {
 			}
 		}
 		
-		
+		if (isHighlighted == true) {
+			ButtonNormal();
+			isHighlighted = false;
+		}
 		touchInside = false;
 	}
 	

@@ -176,7 +176,7 @@ public class WallpaperManager : MonoBehaviour
         }
         isAnimating = true;
 
-        StartCoroutine (animatedTextureChange());
+        StartCoroutine ("animatedTextureChange");
     }
 
     IEnumerator animateWallpaperUp()

@@ -46,7 +46,7 @@ namespace MelreDor
         public event Action OnPromoWebViewDidDisappear;
         public event Action OnParentsWebViewWillAppear;
         public event Action OnParentsWebViewDidDisappear;
-        public event Action OnWebViewDidAppear;
+        public event Action OnWebViewWillAppear;
         public event Action OnWebViewDidDisappear;
         public event WebNavigationCallback OnWebNavigation;
         public event DeferOpenWebCallback DeferOpenWebView;
@@ -79,8 +79,8 @@ namespace MelreDor
 
         internal void WebViewOpened(string url)
         {
+            OnWebViewWillAppear?.Invoke();
             Engine.Log("web view: opened " + url);
-            OnWebViewDidAppear?.Invoke();
         }
 
         internal void WebViewClosed()

@@ -27,6 +27,9 @@ public class StartScreenShopTests : Game
         try { test(); } finally { CultureInfo.CurrentUICulture = culture; }
     }
 
+    System.Collections.Generic.HashSet<Texture> PhotoTextures() => Object.FindObjectOfType<PhotoRenderer>().photoFrames
+        .Select(f => f.GetComponent<CharacterPhoto>().photo.GetComponent<Renderer>().material.mainTexture).ToHashSet();
+
     void AllLogged(params string[] texts)
     {
         foreach (var t in texts) Assert.True(Logged(t), t);
@@ -52,16 +55,23 @@ public class StartScreenShopTests : Game
             "tap PlayButton", "wait 2", "tap BackButton", "wait 2", "tap PlayButton", "wait 2", "click ShopButton", "wait 1", "key Escape", "wait 1");
         Assert.Equal(3, Count("plays StartScreenCameraToCharacters"));
         Assert.Equal(2, Count("plays StartScreenCameraToPlayButton"));
-        Assert.False(Shop.IsVisible);
-        Do("key Escape", "wait 2", "key Escape");
+        Assert.False(Shop.IsVisible || Shop.IgnoresTouch);
+        Do("key Escape 1.5", "wait 1");
         Assert.Equal(3, Count("plays StartScreenCameraToPlayButton"));
+        Assert.True(Shop.IgnoresTouch);
+        Assert.False(Logged("application: quit"), "a press held past the turn back does not quit too");
+        Do("key Escape");
         Assert.True(Logged("application: quit"));
     }
 
     [Fact]
     public void ATapOnAPhotoTakesThatCustomerToTheSalonWhoseButtonLeadsBackToTheCustomers()
     {
-        Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2", "tap PhotoMac", "wait 5");
+        Do("scene StartScreen", "wait 3", "tap PlayButton", "wait 2");
+        var textures = PhotoTextures();
+        Do("tap PhotoMac", "wait 0.5");
+        textures.UnionWith(PhotoTextures());
+        Do("wait 4.5");
         AllLogged("sound: mac_select", "Character Selected {name=Mac}", "scene: LoaderScene loaded", "scene: Salon loaded");
         Assert.Equal("Mac(Clone)", Holder.character.name);
         Assert.Equal("mac1", SharedGameState.Instance.currentHaircut);
@@ -69,6 +79,7 @@ public class StartScreenShopTests : Game
         Assert.Equal("StartScreen", SceneManager.GetActiveScene().name);
         Assert.Equal(2, Count("plays StartScreenCameraToCharacters"));
         Assert.True(host.Find("HomeButtonHigh").GetComponent<GUITexture>().enabled);
+        Assert.Subset(textures, PhotoTextures());  // the photos' render textures went back to the pool, and come again
     }
 
     [Fact]

@@ -49,7 +49,7 @@ namespace MelreDor
 		{
 			StackTrace stackTrace = new StackTrace ();
 			StackFrame stackFrame = stackTrace.GetFrame (1);
-			var stackFrameType = stackFrame.GetType ();
+			var stackFrameType = stackFrame.GetMethod ().DeclaringType;
 			return string.Format ("{0}.{1} -> {2}", stackFrameType.Namespace, stackFrameType.Name, stackFrame.GetMethod ().Name);
 		}
 	}

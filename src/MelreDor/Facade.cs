@@ -99,14 +99,14 @@ namespace MelreDor
 			add {
 				if (Controller.Instance) {
 					lock (Lock) {
-						Controller.Instance.OnWebViewDidAppear += value;
+						Controller.Instance.OnWebViewWillAppear += value;
 					}
 				}
 			}
 			remove {
 				if (Controller.Instance) {
 					lock (Lock) {
-						Controller.Instance.OnWebViewDidAppear -= value;
+						Controller.Instance.OnWebViewWillAppear -= value;
 					}
 				}
 			}

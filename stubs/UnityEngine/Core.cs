@@ -105,10 +105,14 @@ namespace UnityEngine
         internal List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-        // By name, as StopCoroutine(string) can stop it: the method is found on the script's own class.
-        public Coroutine StartCoroutine(string methodName, object value = null) => StartCoroutine((IEnumerator)GetType()
-            .GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .Invoke(this, value == null ? null : new[] { value }), methodName);
+        // By name, as StopCoroutine(string) can stop it: the method is found on the script's class or a base class.
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            MethodInfo method = null;
+            for (var t = GetType(); method == null; t = t.BaseType)
+                method = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            return StartCoroutine((IEnumerator)method.Invoke(this, value == null ? null : new[] { value }), methodName);
+        }
         Coroutine StartCoroutine(IEnumerator routine, string name)
         {
             var c = new Coroutine { owner = this, methodName = name };

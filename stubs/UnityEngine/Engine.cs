@@ -444,18 +444,18 @@ namespace UnityEngine
     public static class Input
     {
         static bool held;
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), lastKeys = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled = true;
 
-        // The host's side: the finger (mouse button 0) and its position, and a key held for a frame.
+        // The host's side: the finger (mouse button 0) and its position, and a key held in this frame.
         public static void SetMouse(bool down, Vector2 position) { held = down; mousePosition = position; }
         public static void PressKey(KeyCode key) { keys.Add(key); }
 
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
-        internal static void EndFrame() { keys.Clear(); }
-        internal static void Reset() { held = false; mousePosition = Vector3.zero; keys.Clear(); }
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
+        internal static void EndFrame() { lastKeys.Clear(); lastKeys.UnionWith(keys); keys.Clear(); }
+        internal static void Reset() { held = false; mousePosition = Vector3.zero; keys.Clear(); lastKeys.Clear(); }
     }
 
     public static class Screen

@@ -417,9 +417,16 @@ namespace UnityEngine
         public override int width => w;
         public override int height => h;
 
+        // Released temporaries are handed out again for the same size and format.
+        static readonly List<RenderTexture> pool = new List<RenderTexture>();
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0,
             RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
-            => new RenderTexture(width, height, depthBuffer, format);
+        {
+            var t = pool.FirstOrDefault(p => p && p.w == width && p.h == height && p.depth == depthBuffer && p.format == format);
+            pool.Remove(t);
+            return t ?? new RenderTexture(width, height, depthBuffer, format);
+        }
+        public static void ReleaseTemporary(RenderTexture temp) => pool.Add(temp);
 
         internal void Fill(Color c)
         {
@@ -428,7 +435,7 @@ namespace UnityEngine
             for (int i = 0; i < px.Length; i++) px[i] = v;
         }
         internal Color32 Pixel(int x, int y) => px == null ? new Color32(0, 0, 0, 0) : px[y * w + x];
-        internal static void ResetAll() { active = null; }
+        internal static void ResetAll() { active = null; pool.Clear(); }
     }
 
     public struct WebCamDevice
