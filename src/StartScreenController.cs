@@ -82,7 +82,7 @@ public class StartScreenController : MonoBehaviour
 
 	void OnEnable()
 	{
-		StartCoroutine(enableTouch());
+		StartCoroutine("enableTouch");
 	}
 	
 	IEnumerator enableTouch()
@@ -98,6 +98,7 @@ public class StartScreenController : MonoBehaviour
 	
 	void OnDisable()
 	{
+		StopCoroutine("enableTouch");
 		FingerGestures.OnFingerDown -= HandleFingerGesturesOnFingerDown;
 		FingerGestures.OnFingerUp -= HandleFingerGesturesOnFingerUp;
 	}

@@ -38,7 +38,7 @@ public class TouchHandler : MonoBehaviour {
 	}
 	
 	void OnEnable() {
-		StartCoroutine(enableTouch());
+		StartCoroutine("enableTouch");
 	}
 	
 	IEnumerator enableTouch() { 
@@ -53,6 +53,7 @@ public class TouchHandler : MonoBehaviour {
 	}
 	
 	void OnDisable() {
+		StopCoroutine("enableTouch");
 		FingerGestures.OnFingerUp -= new FingerGestures.FingerUpEventHandler(onTouchUp);
 		FingerGestures.OnFingerDown -= new FingerGestures.FingerDownEventHandler(onTouchBegan);
 		FingerGestures.OnFingerMove -= new FingerGestures.FingerMoveEventHandler(onTouchMoved);
