@@ -49,7 +49,7 @@ public class MeshMerger : MonoBehaviour {
 		int colorIndex = 0;
 
 		foreach (MeshFilter filter in meshFilters) {
-			colorIndex = uvOffset = vertexOffset;	// a mesh without colours or uvs leaves its vertices' blank
+			colorIndex = uvOffset = vertexOffset;	// each mesh's colours and uvs start at its first vertex
 			foreach (int val in filter.mesh.triangles) {
 				triangles[indexOffset++] = val + vertexOffset;
 			}
