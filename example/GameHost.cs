@@ -206,10 +206,6 @@ namespace Example
             return p.z <= 0 ? (Vector2?)null : new Vector2(p.x, p.y);
         }
 
-        // ActiveTool's own name (not one of the k-names that share its value).
-        public static string ToolName(ActiveTool t) =>
-            Enum.GetNames(typeof(ActiveTool)).FirstOrDefault(n => (n == "kNoTool" || !n.StartsWith("k")) && Enum.Parse<ActiveTool>(n) == t) ?? t.ToString();
-
         static string Xy(Vector2? p) => p is Vector2 v ? string.Format(CultureInfo.InvariantCulture, "({0:F0},{1:F0})", v.x, v.y) : "(off screen)";
         static string Hex(Color32 c) => $"#{c.r:X2}{c.g:X2}{c.b:X2}";
 
@@ -217,7 +213,7 @@ namespace Example
         {
             var s = SharedGameState.Instance;
             Print("scene: " + SceneManager.GetActiveScene().name);
-            Print($"state: tool {ToolName(s.activeTool)}, model {s.currentModel}, haircut {s.currentHaircut}, {s.FreemiumState}");
+            Print($"state: tool {s.activeTool}, model {s.currentModel}, haircut {s.currentHaircut}, {s.FreemiumState}");
             Print("news panel: " + (MelreDor.Controller.Instance.IsGUIShowing ? "shown" : "hidden"));
             var shop = UnityEngine.Object.FindObjectOfType<Shop>();
             if (shop == null) Print("shop: none");

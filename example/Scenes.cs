@@ -266,16 +266,16 @@ namespace Example
                 Obj(name, page).At(page.transform.position.x + dx, 0.8f, 0.3f).Solid(w, 0.4f, c).With<Tool>(t => { t.toolId = id; t.paintColor = c; });
 
             var wash = Page("WashPage", 3.6f, 4, 6);
-            T("Shampoo", wash, 0.8f, ActiveTool.SHAMPOO, White);
-            T("Towel", wash, 0, ActiveTool.TOWEL, White);
-            T("Blowdryer", wash, -0.8f, ActiveTool.BLOWDRY, Gray);
+            T("Shampoo", wash, 0.8f, ActiveTool.kShampoo, White);
+            T("Towel", wash, 0, ActiveTool.kTowel, White);
+            T("Blowdryer", wash, -0.8f, ActiveTool.kBlowDry, Gray);
             var cut = Page("CutPage", 0, 3, 5);
-            T("Comb", cut, 1.2f, ActiveTool.COMB, Gray);
-            T("Scissors", cut, 0.4f, ActiveTool.CUT, Gray);
-            T("Shaver", cut, -0.4f, ActiveTool.SHAVE, Gray);
-            T("Grow", cut, -1.2f, ActiveTool.GROW, Color.green);
+            T("Comb", cut, 1.2f, ActiveTool.kComb, Gray);
+            T("Scissors", cut, 0.4f, ActiveTool.kCut, Gray);
+            T("Shaver", cut, -0.4f, ActiveTool.kShave, Gray);
+            T("Grow", cut, -1.2f, ActiveTool.kGrow, Color.green);
             var photoPage = Page("PhotoPage", -3.6f, 2, 4);
-            var camera = T("Camera", photoPage, 0, ActiveTool.CAMERA, Gray);
+            var camera = T("Camera", photoPage, 0, ActiveTool.kCamera, Gray);
             camera.hideToolMarker = true;
             camera.gameObject.With<CameraButton>();
             var animatedWallpaper = Obj("AnimatedWallpaper").At(-3.6f, 3.2f, -0.85f).Look(White);
@@ -290,9 +290,9 @@ namespace Example
             photo.Clips(false, ("photo_slide", 1.5f), ("photo_idle", 1f));
             Obj("CameraPhoto").At(-3.6f, 1.6f, 2.3f).Turn(0, 180, 0).With<Camera>(c => { c.enabled = false; c.targetTexture = new RenderTexture(512, 512, 16); });
             var style = Page("StylePage", -7.2f, 1, 3);
-            T("Curler", style, 0.8f, ActiveTool.CURL, Color.red);
-            T("Straightener", style, 0, ActiveTool.STRAIGHTEN, Gray);
-            T("Crimper", style, -0.8f, ActiveTool.FRIZZ, Color.yellow);
+            T("Curler", style, 0.8f, ActiveTool.kCurl, Color.red);
+            T("Straightener", style, 0, ActiveTool.kStraighten, Gray);
+            T("Crimper", style, -0.8f, ActiveTool.kFrizz, Color.yellow);
             var accessoryPage = Page("AccessoryPage", -10.8f, 0, 2);
             var box = Obj("AccessoryBox", accessoryPage).At(-10.8f, 0.75f, 0.15f).Tag("ToolsTable").Look(Wood).Box(2.8f, 0.5f);
             box.With<Accessories>();
@@ -304,9 +304,9 @@ namespace Example
             var buckets = Obj("PaintBuckets", paint);
             var paints = new (string, Color)[] { ("Red", new Color(0.9f, 0.1f, 0.1f)), ("Orange", new Color(1f, 0.5f, 0f)), ("Yellow", new Color(1f, 0.9f, 0.1f)),
                 ("Green", new Color(0.1f, 0.7f, 0.2f)), ("Blue", new Color(0.1f, 0.3f, 0.9f)), ("Purple", new Color(0.6f, 0.2f, 0.8f)) };
-            for (int i = 0; i < paints.Length; i++) T("Paint" + paints[i].Item1, buckets, 1.25f - 0.5f * i, ActiveTool.PAINT, paints[i].Item2, 0.4f);
+            for (int i = 0; i < paints.Length; i++) T("Paint" + paints[i].Item1, buckets, 1.25f - 0.5f * i, ActiveTool.kColor, paints[i].Item2, 0.4f);
             var extra = Page("ExtraPage", -18f, -1, 0, true);
-            T("Razor", extra, 0, ActiveTool.RAZOR, Gray);
+            T("Razor", extra, 0, ActiveTool.kRazor, Gray);
             var toolMarker = Obj("SelectedToolMarker").At(0, 0.55f, 0.3f).Look(Color.yellow);
             toolMarker.transform.localScale = new Vector3(0.4f, 0.05f, 1);
             table.With<ToolsTable>(t =>
@@ -323,7 +323,7 @@ namespace Example
             Obj("ShowerParticleCollider_Left", handle).Local(0.1f, -0.3f, 0);
             Obj("ShowerParticleCollider_Right", handle).Local(-0.1f, -0.3f, 0);
             handle.With<ShowerHandle>();
-            shower.With<Tool>(t => t.toolId = ActiveTool.SHOWER);
+            shower.With<Tool>(t => t.toolId = ActiveTool.kShower);
             shower.With<InteractiveTool>(i => { i.mainModel = handle; i.activeAnimationName = "shower_active"; i.inactiveAnimationName = "shower_inactive"; });
 
             // the clock on the wall, and the street outside the window that it tints

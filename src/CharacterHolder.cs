@@ -73,20 +73,20 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
     void InitilizeToolImplementations()
     {
         toolImplementations = new ToolImplementation[15];
-        toolImplementations[(int)ActiveTool.COMB] = new ToolComb();
-        toolImplementations[(int)ActiveTool.CUT] = new ToolCut();
-        toolImplementations[(int)ActiveTool.CURL] = new ToolCurl();
-        toolImplementations[(int)ActiveTool.STRAIGHTEN] = new ToolStraighten();
-        toolImplementations[(int)ActiveTool.FRIZZ] = new ToolFrizz();
-        toolImplementations[(int)ActiveTool.BLOWDRY] = new ToolBlowdry();
-        toolImplementations[(int)ActiveTool.SHAMPOO] = new ToolShampoo();
-        toolImplementations[(int)ActiveTool.GROW] = new ToolGrow();
-		toolImplementations[(int)ActiveTool.SHAVE] = new ToolShave();
-		toolImplementations[(int)ActiveTool.CAMERA] = new ToolCamera();
-		toolImplementations[(int)ActiveTool.TOWEL] = new ToolTowel();
-		toolImplementations[(int)ActiveTool.PAINT] = new ToolPaint();
-		toolImplementations[(int)ActiveTool.SHOWER] = new ToolShower();
-		toolImplementations[(int)ActiveTool.RAZOR] = new ToolRazor();
+        toolImplementations[(int)ActiveTool.kComb] = new ToolComb();
+        toolImplementations[(int)ActiveTool.kCut] = new ToolCut();
+        toolImplementations[(int)ActiveTool.kCurl] = new ToolCurl();
+        toolImplementations[(int)ActiveTool.kStraighten] = new ToolStraighten();
+        toolImplementations[(int)ActiveTool.kFrizz] = new ToolFrizz();
+        toolImplementations[(int)ActiveTool.kBlowDry] = new ToolBlowdry();
+        toolImplementations[(int)ActiveTool.kShampoo] = new ToolShampoo();
+        toolImplementations[(int)ActiveTool.kGrow] = new ToolGrow();
+		toolImplementations[(int)ActiveTool.kShave] = new ToolShave();
+		toolImplementations[(int)ActiveTool.kCamera] = new ToolCamera();
+		toolImplementations[(int)ActiveTool.kTowel] = new ToolTowel();
+		toolImplementations[(int)ActiveTool.kColor] = new ToolPaint();
+		toolImplementations[(int)ActiveTool.kShower] = new ToolShower();
+		toolImplementations[(int)ActiveTool.kRazor] = new ToolRazor();
         for (int i = 1; i < 15; i ++)
         {
             ToolImplementation tool = toolImplementations[i];

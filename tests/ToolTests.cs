@@ -30,7 +30,7 @@ public class ToolTests : Game
     [Fact]
     public void CombMovesTheStrand()
     {
-        Use(ActiveTool.COMB);
+        Use(ActiveTool.kComb);
         var tip = h.p[3];
         var a = At(9);
         Do($"down {a.x},{a.y}", "wait 0.05", $"move {a.x + 10},{a.y + 10}", "wait 0.05", $"move {a.x + 20},{a.y + 20}", "wait 0.05", "up", "wait 0.1");
@@ -40,7 +40,7 @@ public class ToolTests : Game
     [Fact]
     public void CutShortensTheStrandsThePathCrossesAndNoOthers()
     {
-        Use(ActiveTool.CUT);
+        Use(ActiveTool.kCut);
         var a = At(10);
         var far = Holder.hairs.Where(x => x.customLineRenderer.m_Points.All(pt =>
             Vector2.Distance(host.ScreenPoint(x.transform.TransformPoint(pt.position)).Value, a) > 15)).ToDictionary(x => x, x => x.length);
@@ -57,7 +57,7 @@ public class ToolTests : Game
     [Fact]
     public void CurlRaisesTheCurl()
     {
-        float before = Use(ActiveTool.CURL).curlFactor;
+        float before = Use(ActiveTool.kCurl).curlFactor;
         Stroke(3);
         Assert.True(h.curlFactor > before);
     }
@@ -65,7 +65,7 @@ public class ToolTests : Game
     [Fact]
     public void FrizzRaisesTheFrizz()
     {
-        float before = Use(ActiveTool.FRIZZ).frizzFactor;
+        float before = Use(ActiveTool.kFrizz).frizzFactor;
         Stroke(3);
         Assert.True(h.frizzFactor > before);
     }
@@ -73,7 +73,7 @@ public class ToolTests : Game
     [Fact]
     public void StraightenLowersCurlAndFrizz()
     {
-        Use(ActiveTool.STRAIGHTEN).curlFactor = 0.9f;
+        Use(ActiveTool.kStraighten).curlFactor = 0.9f;
         h.frizzFactor = 0.1f;
         Stroke(3);
         Assert.True(h.frizzFactor < 0.1f && h.curlFactor < 0.9f);
@@ -82,7 +82,7 @@ public class ToolTests : Game
     [Fact]
     public void BlowdryDriesAWetStrandAndPushesIt()
     {
-        Use(ActiveTool.BLOWDRY).wetFactor = 1;
+        Use(ActiveTool.kBlowDry).wetFactor = 1;
         var tip = h.p[3];
         Stroke(3);
         Assert.True(h.wetFactor < 1);
@@ -92,7 +92,7 @@ public class ToolTests : Game
     [Fact]
     public void ShampooPutsBubblesOn()
     {
-        Use(ActiveTool.SHAMPOO);
+        Use(ActiveTool.kShampoo);
         Stroke();
         Assert.NotEmpty(h.shampooParticles);
         Assert.True(h.shampooFactor > 0);
@@ -101,9 +101,9 @@ public class ToolTests : Game
     [Fact]
     public void ShowerRinsesTheBubblesAndWetsTheStrand()
     {
-        Use(ActiveTool.SHAMPOO);
+        Use(ActiveTool.kShampoo);
         Stroke();
-        SharedGameState.Instance.activeTool = ActiveTool.SHOWER;
+        SharedGameState.Instance.activeTool = ActiveTool.kShower;
         Stroke(3);
         Assert.Empty(h.shampooParticles);
         Assert.True(h.wetFactor > 0);
@@ -112,10 +112,10 @@ public class ToolTests : Game
     [Fact]
     public void TowelRubsTheBubblesOffAndDries()
     {
-        Use(ActiveTool.SHAMPOO);
+        Use(ActiveTool.kShampoo);
         Stroke();
         h.wetFactor = 1;
-        SharedGameState.Instance.activeTool = ActiveTool.TOWEL;
+        SharedGameState.Instance.activeTool = ActiveTool.kTowel;
         Stroke(3);
         Assert.Empty(h.shampooParticles);
         Assert.True(h.wetFactor < 1);
@@ -124,11 +124,11 @@ public class ToolTests : Game
     [Fact]
     public void ShaveLeavesStubbleAndRazorSmoothsIt()
     {
-        Use(ActiveTool.SHAVE);
+        Use(ActiveTool.kShave);
         Stroke();
         Assert.True(h.isShaved);
         Assert.Equal(0.08f, h.length, 3);
-        SharedGameState.Instance.activeTool = ActiveTool.RAZOR;
+        SharedGameState.Instance.activeTool = ActiveTool.kRazor;
         Stroke(4);
         Assert.True(h.shaveFactor > 0);
     }
@@ -136,9 +136,9 @@ public class ToolTests : Game
     [Fact]
     public void GrowLengthensAShavedStrandUpToItsLimit()
     {
-        Use(ActiveTool.SHAVE);
+        Use(ActiveTool.kShave);
         Stroke();
-        SharedGameState.Instance.activeTool = ActiveTool.GROW;
+        SharedGameState.Instance.activeTool = ActiveTool.kGrow;
         var root = At(0);
         Do($"down {root.x},{root.y}");
         for (int i = 0; i < 240; i++) Do($"move {root.x + i % 2},{root.y}");
@@ -150,7 +150,7 @@ public class ToolTests : Game
     [Fact]
     public void PaintDyesTowardTheActiveColour()
     {
-        Use(ActiveTool.PAINT);
+        Use(ActiveTool.kColor);
         SharedGameState.Instance.activeColor = new Color(0, 0, 1);
         int blue = h.tipColor.b, red = h.tipColor.r;
         Stroke(4);
