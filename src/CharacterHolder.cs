@@ -91,7 +91,7 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
         {
             ToolImplementation tool = toolImplementations[i];
             tool.Initialize();           
-			tool.c = this;
+			tool.room = this;
             
         }
     }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 public abstract class ToolImplementation {
-	public CharacterHolder c;
-	protected CharacterHolder room { get { return c; } }
+	public CharacterHolder room;
 
 	public virtual void Initialize () {
 	}
