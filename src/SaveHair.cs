@@ -66,14 +66,14 @@ public class SaveHair : MonoBehaviour {
 				hair.ensureMinimumLength();
 				hair.limitLength();
 			
-				if (hair.curlFactor > 0.96f)
+				if (hair.curlFactor > Hair.kMaxCurlFactor)
 				{
-					hair.curlFactor = 0.96f;
+					hair.curlFactor = Hair.kMaxCurlFactor;
 				}
 				
-				if (hair.frizzFactor > 0.96f)
+				if (hair.frizzFactor > Hair.kMaxCurlFactor)
 				{
-					hair.frizzFactor = 0.96f;
+					hair.frizzFactor = Hair.kMaxCurlFactor;
 				}
 				
 				hair.updateCurlFactor();

@@ -19,7 +19,7 @@ public class ToolShave : ToolImplementation {
 	}
 	
 	public override void Action (Vector3 mousePosition, Vector3 previousMousePosition, float dt) {
-		ToolCut cutImplementation = (ToolCut)room.toolImplementations[6];
+		ToolCut cutImplementation = (ToolCut)room.toolImplementations[(int)ActiveTool.kCut];
 		cutImplementation.cutoffs = 0;
 		bool willShaveAnyHair = false;
 		for (int i = 0; i < room.hairCount; i++) {
@@ -59,7 +59,7 @@ public class ToolShave : ToolImplementation {
 			hair.PlayHairCutoffFromIndex (0);
 			
 			//reset to normal length
-			hair.length = 0.08f;
+			hair.length = Hair.kShavedLength;
 			
 			hair.customLineRenderer.width = hair.baseWidth;
 			hair.curlFactor = 0;
@@ -93,7 +93,7 @@ public class ToolShave : ToolImplementation {
 			
 			return true;
 		} else {
-			ToolCut cutImplementation = (ToolCut)room.toolImplementations [6];
+			ToolCut cutImplementation = (ToolCut)room.toolImplementations [(int)ActiveTool.kCut];
 			/* "full cut:false" specifies that its helper cut and not the actual cut function; 
 			 * This is what actually makes it possible to cut the hair twice */
 			return cutImplementation.Cut (mousePosition, previousMousePosition, hair, false);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
@@ -18,7 +17,7 @@ public class TouchHandler : MonoBehaviour {
 	
 	private Collider salonCollider;
 	
-	private TouchReceiver receiver = new TouchReceiver();
+	private TouchReceiver receiver = TouchReceiver.kTouchReceiverNone;
 	
 	private int currentFinger = -1;
 	
@@ -131,7 +130,7 @@ public class TouchHandler : MonoBehaviour {
 		
 		if(receiver == TouchReceiver.kTouchReceiverTable) {
 			toolsTable.onTouchMoved(fingerIndex, fingerPos);
-			Ray ray = Camera.main.ScreenPointToRay((Vector3)fingerPos);
+			Ray ray = Camera.main.ScreenPointToRay(fingerPos);
 			
 			RaycastHit hit;
 			int layerMask = 1 << 10;
