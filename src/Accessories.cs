@@ -35,7 +35,7 @@ public class Accessories : MonoBehaviour {
 			picked.transform.parent = null;
 			draggedFrom = null;
 		} else if (accessory == null && holder != null && picked.transform.parent == transform) {
-			GameObject spawned = (GameObject)Instantiate(picked, picked.transform.position, picked.transform.rotation);
+			GameObject spawned = Instantiate(picked, picked.transform.position, picked.transform.rotation);
 			spawned.name = picked.name;
 			spawned.tag = "Accessory";
 			accessory = holder.isHat ? spawned.AddComponent<Hat>() : spawned.AddComponent<Accessory>();

@@ -12,7 +12,7 @@ public class AutoPlacement : MonoBehaviour
 		distanceFromBorder.x = distanceFromBorder.y = ((padding.x) * Screen.width) / 320;
 		
 		
-		Vector2 distanceOnScreen = new Vector3(distanceFromBorder.x , Screen.height - distanceFromBorder.y);
+		Vector2 distanceOnScreen = new Vector2(distanceFromBorder.x , Screen.height - distanceFromBorder.y);
 		
 		
 		Ray r = Camera.main.ScreenPointToRay( distanceOnScreen );

@@ -40,7 +40,6 @@ public class FadeInStartScene : MonoBehaviour {
 	
 	private void initializeSound()
 	{
-		AmbientMusic ambString = gameObject.GetComponent<AmbientMusic>();
-		ambString.PlayAmbient();
+		gameObject.GetComponent<AmbientMusic>().PlayAmbient();
 	}
 }

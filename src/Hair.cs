@@ -405,7 +405,7 @@ public class Hair : MonoBehaviour {
 			return;
 		}
 
-		ParticleSystem particles = (ParticleSystem)Instantiate(prefab);
+		ParticleSystem particles = Instantiate(prefab);
 		particles.transform.position = position;
 		particles.Play();
 		Destroy(particles.gameObject, 2);

@@ -23,13 +23,6 @@ public class Jiggle : MonoBehaviour {
         this.UpdatePositions();
     }
 
-    void Update()
-    {
-        for (int i = 1; i < 3; i++)
-        {
-        }
-    }
-
     public void Swirl(Vector3 mousePosition, Vector3 previousMousePosition)
     {
         mousePosition = this.lineRenderer.transform.InverseTransformPoint(mousePosition);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
-using System.Collections;
 using UnityEngine;
 using System.Security.Cryptography;
 

@@ -123,8 +123,7 @@ public class PhotoRenderer : MonoBehaviour, IFreemiumStateListener {
     	
 		renderCamera.targetTexture = texture;
 
-        GameObject photo = cPhoto.photo;
-		photo.GetComponent<Renderer>().material.mainTexture = texture;
+        cPhoto.photo.GetComponent<Renderer>().material.mainTexture = texture;
     	
 		renderCamera.enabled = true;
         initCharacter(cPhoto);
@@ -166,7 +165,7 @@ public class PhotoRenderer : MonoBehaviour, IFreemiumStateListener {
 
         if (character != null)
         {
-            this.character.gameObject.SetActive(false);
+            this.character.SetActive(false);
             Destroy(character);
         }
     }
@@ -181,7 +180,7 @@ public class PhotoRenderer : MonoBehaviour, IFreemiumStateListener {
 
         ResetCharacterAndHolder();
 
-        this.character = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Characters/" + characterName));
+        this.character = GameObject.Instantiate(Resources.Load<GameObject>("Characters/" + characterName));
         this.characterHolder = this.character.AddComponent<CharacterHolder>();
         this.characterHolder.character = this.character;
 

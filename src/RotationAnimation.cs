@@ -48,8 +48,7 @@ public class RotationAnimation : MonoBehaviour {
 		}
 		else
 		{
-			float lerpFactor = returnFactor;
-			animationOffset = animationOffset * lerpFactor;
+			animationOffset = animationOffset * returnFactor;
 			gameObject.transform.rotation = gameObject.transform.rotation * Quaternion.AngleAxis(animationOffset, new Vector3(0, 0, 1));
 			
 			timeSinceStarted = 0;

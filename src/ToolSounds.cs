@@ -3,7 +3,6 @@ using System.Collections;
 
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using System.Xml.Serialization;
 
 
 public class ToolSounds : MonoBehaviour {

@@ -37,11 +37,9 @@ public class ToolStraighten : ToolCurlStraightenFrizz {
 			minRange = 0.4f;
 		}
 		
-		int i;
-		
 		int minIndex = -1;
 		
-		for (i = 0; i < 3; i++) {
+		for (int i = 0; i < 3; i++) {
 			float dist = Vector3.Distance (hair.p [i], mousePosition);
 
 			if (dist < minRange) {

@@ -11,7 +11,7 @@ public class ToolsTable : MonoBehaviour, IFreemiumStateListener
 	public GameObject cameraHolder;
 	public int cameraPage = 0;
 	
-	private UnityEngine.GameObject[] markers;
+	private GameObject[] markers;
 	
 	private int currentPage = 3;
 	private ToolSounds toolSounds;

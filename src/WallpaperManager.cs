@@ -223,8 +223,7 @@ public class WallpaperManager : MonoBehaviour
 
     void ChangeTexture()
     {
-        string lastName = "PhotoBoothBg" + materialIndex;
-        SharedGameState.Instance.currentBackgroundName = lastName;
+        SharedGameState.Instance.currentBackgroundName = "PhotoBoothBg" + materialIndex;
 
         Texture newTexture = Resources.Load("PhotoBooth/Textures/PhotoBoothBg" + materialIndex) as Texture;
         wallpaperMaterial.mainTexture = newTexture;
@@ -249,7 +248,7 @@ public class WallpaperManager : MonoBehaviour
         {
             width = webcamTexture.width;
             height = webcamTexture.height;
-            rotationAngle = (float)webcamTexture.videoRotationAngle;
+            rotationAngle = webcamTexture.videoRotationAngle;
             maxWH = webcamTexture.width;
             if(webcamTexture.height > maxWH)
                 maxWH = webcamTexture.height;
