@@ -117,18 +117,17 @@ public class Accessory : MonoBehaviour
 		for(int i=0;i<transform.childCount;i++){
 			Transform t = transform.GetChild(i); 
 			
-			Accessory w = t.GetComponent<Accessory>();
-			w.DestroyAccessory();
+			t.GetComponent<Accessory>().DestroyAccessory();
 		}
 		
 		Vector3[] path = new Vector3[2];
 		path[0] = path[1] = gameObject.transform.position;
 		
 		float offsetY = UnityEngine.Random.value * 0.01f;
-		float offsetZ = UnityEngine.Random.value * 0.1f - 0.05f;
+		float offsetX = UnityEngine.Random.value * 0.1f - 0.05f;
 		
 		path[0].y += offsetY;
-		path[0].x = path[1].x = path[0].x + offsetZ;
+		path[0].x = path[1].x = path[0].x + offsetX;
 		path[1].y -= 2.8f;
 
 		if(path[0].z > 0.45f){

@@ -94,9 +94,9 @@ public class CameraButton : ToolsTableButton {
 		//play the character's Face Animation
 		GameObject sceneHolder = GameObject.Find("SetupScene");
 		
-		CharacterHolder needsAnimation = sceneHolder.GetComponent<CharacterHolder>();
+		CharacterHolder characterHolder = sceneHolder.GetComponent<CharacterHolder>();
 		
-		needsAnimation.characterAnimation.PlayFaceAnimation();
+		characterHolder.characterAnimation.PlayFaceAnimation();
 		
 		//turn off touch
 		TouchHandler handler = GameObject.Find ("TouchHandler").GetComponent<TouchHandler>();
@@ -135,8 +135,8 @@ public class CameraButton : ToolsTableButton {
 		Resources.UnloadUnusedAssets();
         
         //switch the character animation back to idle
-        GameObject characterAnimation = GameObject.Find("SetupScene");
-        CharacterHolder holder = characterAnimation.GetComponent<CharacterHolder>();
+        GameObject sceneHolder = GameObject.Find("SetupScene");
+        CharacterHolder holder = sceneHolder.GetComponent<CharacterHolder>();
         
         holder.characterAnimation.PlayIdleAnimation();
 		

@@ -104,36 +104,36 @@ public class CharacterAnimation : MonoBehaviour
 
     private void AddFollowAnimation(string gameObjectName, float responsiveness, float offsetFactor, float returnFactor, AnimationGroup animationGroup)
     {
-        GameObject gameObject = GameObject.Find(gameObjectName);
-        if (gameObject == null)
+        GameObject animatedObject = GameObject.Find(gameObjectName);
+        if (animatedObject == null)
         {
             Debug.LogWarning("could not find: " + gameObjectName);
             return;
         }
 
-        FollowAnimation followAnimation = gameObject.AddComponent<FollowAnimation>();
+        FollowAnimation followAnimation = animatedObject.AddComponent<FollowAnimation>();
         followAnimation.responsiveness = responsiveness;
         followAnimation.offsetFactor = offsetFactor;
         followAnimation.returnFactor = returnFactor;
-        followAnimation.basePosition = gameObject.transform.localPosition;
+        followAnimation.basePosition = animatedObject.transform.localPosition;
         followAnimation.animationGroup = animationGroup;
         this.animations.Add(followAnimation);
     }
 
     private void AddRotationAnimation(string gameObjectName, float responsiveness, float offsetFactor, float returnFactor, AnimationGroup animationGroup)
     {
-        GameObject gameObject = GameObject.Find(gameObjectName);
-        if (gameObject == null)
+        GameObject animatedObject = GameObject.Find(gameObjectName);
+        if (animatedObject == null)
         {
             Debug.LogWarning("could not find: " + gameObjectName);
             return;
         }
 
-        RotationAnimation rotationAnimation = gameObject.AddComponent<RotationAnimation>();
+        RotationAnimation rotationAnimation = animatedObject.AddComponent<RotationAnimation>();
         rotationAnimation.responsiveness = responsiveness;
         rotationAnimation.offsetFactor = offsetFactor;
         rotationAnimation.returnFactor = returnFactor;
-        rotationAnimation.baseRotation = gameObject.transform.rotation.z;
+        rotationAnimation.baseRotation = animatedObject.transform.rotation.z;
         rotationAnimation.animationGroup = animationGroup;
         this.rotationAnimations.Add(rotationAnimation);
     }
@@ -374,7 +374,6 @@ public class CharacterAnimation : MonoBehaviour
 
     private Vector3 GetMousePosition()
     {
-        Vector3 mousePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.transform.position.z));
-        return mousePos;
+        return Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.transform.position.z));
     }
 }

@@ -98,11 +98,11 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 
     void AddHairsWithTag(String transformTag, float maxLength, bool isBeard, bool isMustache)
     {
-        ArrayList locationController = new ArrayList();
+        ArrayList hairObjects = new ArrayList();
 
-        GameObjectUtils.findChildrenWithTag(transformTag, character, locationController);
+        GameObjectUtils.findChildrenWithTag(transformTag, character, hairObjects);
         
-        foreach (GameObject hair in locationController)
+        foreach (GameObject hair in hairObjects)
         {
 
             HairInfo hairInfo = hair.GetComponent<HairInfo>();
@@ -114,13 +114,13 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
             Color32 tc = hairInfo.tipColor;
 
 
-            byte a = (byte)255;
+            byte a = 255;
 
             rc.a = a;
-            c2.a = a = a;
-            c1.a = a = a;
-            tc.a = a = a;
-            bc.a = a = a;
+            c2.a = a;
+            c1.a = a;
+            tc.a = a;
+            bc.a = a;
 
 
             Vector3 localScale = hair.transform.localScale;
@@ -147,20 +147,18 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 		AddHairsWithTag("Mustache", 0.5f, true, true);
 
 		// Merge meshes 
-		var mergedMesh = gameObject.AddComponent<MeshMerger>();
+		var meshMerger = gameObject.AddComponent<MeshMerger>();
 		int index = 0;
 		
-		mergedMesh.meshFilters = new MeshFilter[hairShafts.Count];
+		meshMerger.meshFilters = new MeshFilter[hairShafts.Count];
 		foreach (Hair hair in hairShafts)
 		{
-			var _myFilter = hair.customLineRenderer.GetComponent<MeshFilter>();
-			
-			mergedMesh.meshFilters[index] = _myFilter;
+			meshMerger.meshFilters[index] = hair.customLineRenderer.GetComponent<MeshFilter>();
 			
 			hair.enabled = false;
 			index ++;
 		}
-		mergedMesh.create();
+		meshMerger.create();
 
 
 		// Set up Custom Line Renderers
@@ -179,7 +177,6 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 		
 		foreach (Hair hair in hairShafts)
 		{
-			hair.customLineRenderer.m_Mesh = null;
 			hair.customLineRenderer.m_Mesh = mr.sharedMesh;
 			hair.customLineRenderer.indexOffset = index;
 			hair.customLineRenderer.vertices = vertices;
@@ -213,7 +210,7 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 		mr.sharedMesh.vertices = vertices;
 		mr.sharedMesh.uv = uv;
 		mr.sharedMesh.colors32 = colors;
-		Destroy (mergedMesh);
+		Destroy (meshMerger);
 	}
 
 
@@ -402,8 +399,6 @@ public class CharacterHolder : MonoBehaviour, IFreemiumStateListener
 		
 			for (int i = 0; i < 4; i ++)
 			{						
-				rects[i].z = 0;
-			
 				for (int j = 0; j < 4; j ++)
 				{
 					if (i == j) continue;

@@ -94,7 +94,7 @@ public class CharacterSelection : MonoBehaviour {
 		int i = 0;
 
 		foreach(GameObject photo in photos) {
-			float photoDist = Mathf.Abs((float)photo.transform.position.x);
+			float photoDist = Mathf.Abs(photo.transform.position.x);
 			if(photoDist<smallestDist) {
 				smallestDist = photoDist;
 				index = i;
@@ -106,11 +106,11 @@ public class CharacterSelection : MonoBehaviour {
 	
 	void DetectSideSwipe (Vector2 fingerPos) {
 		float moveX = startPosition.x - fingerPos.x;
-		float treshold = 0.05f;
-		if(moveX>treshold) {
+		float threshold = 0.05f;
+		if(moveX>threshold) {
 			currentPage--;
 		}
-		else if(moveX<-treshold) {
+		else if(moveX<-threshold) {
 			currentPage++;
 		}
 		if(currentPage<0){
@@ -126,11 +126,11 @@ public class CharacterSelection : MonoBehaviour {
 			GameObject photo = transform.GetChild(i).gameObject;
 			float distance = Vector2.Distance(transform.position, photo.transform.position);
 			Vector3 scale = photo.transform.localScale;
-			float randScale = 2f-distance*0.25f;
-			if(randScale<0.1f) {
-				randScale = 0.1f;		
+			float photoScale = 2f-distance*0.25f;
+			if(photoScale<0.1f) {
+				photoScale = 0.1f;		
 			}
-			scale.x = scale.y = randScale;
+			scale.x = scale.y = photoScale;
 			photo.transform.localScale = scale;
 
 		}	
@@ -146,7 +146,6 @@ public class CharacterSelection : MonoBehaviour {
 	
 	void LoadHairSalon(int selectedPhoto) {
 		GameObject photo = (GameObject) photos[currentPage];
-		CharacterPhoto characterPhoto = (CharacterPhoto) photo.GetComponent("CharacterPhoto");
 
 		Hashtable ht = iTween.Hash("z", 1f, "oncomplete", "LoadLevel", "oncompletetarget", gameObject);
 		iTween.RotateBy(photo, ht);

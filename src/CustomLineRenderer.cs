@@ -10,7 +10,7 @@ public class CustomLineRenderer : MonoBehaviour {
 	public int materialIndex;
 	
 	public static Material mat = null;
-	int index = 0;
+	int curlFrame = 0;
 	
 	public float width;
 	public int indexOffset;
@@ -38,7 +38,7 @@ public class CustomLineRenderer : MonoBehaviour {
 		GetComponent<MeshFilter>().sharedMesh = new Mesh();
 		m_Mesh = GetComponent<MeshFilter>().sharedMesh;
 		
-		index = 0;
+		curlFrame = 0;
 		
 		textureDy = 0.125f / (SharedGameState.Instance.numberOfPointsPerHair - 1);
 		
@@ -65,12 +65,6 @@ public class CustomLineRenderer : MonoBehaviour {
 		
 		for (i = 0; i < vertexCount - 1; i ++)
 		{
-			if (i == 1)
-			{
-				currentWidth = width;
-			}
-			
-			
 			currentTangent = m_Points[i + 1].position - m_Points[i].position;
 			
 			currentNormal = Vector3.Cross(currentTangent, binorm).normalized;
@@ -177,14 +171,14 @@ public class CustomLineRenderer : MonoBehaviour {
 	
 	public void setCurlFrame(int frame)
 	{
-		index = frame;
-		if (index < 0)
+		curlFrame = frame;
+		if (curlFrame < 0)
 		{
-			index = 0;
+			curlFrame = 0;
 		}
-		else if (index > 127)
+		else if (curlFrame > 127)
 		{
-			index = 127;
+			curlFrame = 127;
 		}
 
 		updateCurls();
@@ -226,8 +220,8 @@ public class CustomLineRenderer : MonoBehaviour {
 	
 	void updateCurls()
 	{
-		float x = index % 32 * 0.03125f;
-		float y = 1 - index / 32 % 8 * 0.125f - 0.125f;
+		float x = curlFrame % 32 * 0.03125f;
+		float y = 1 - curlFrame / 32 % 8 * 0.125f - 0.125f;
 		for (int i = 0; i < vertexCount; i++)
 		{
 			Vector2 newUv = new Vector2(x, y + i * textureDy);

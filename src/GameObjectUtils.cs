@@ -19,13 +19,13 @@ public class GameObjectUtils : MonoBehaviour
 	  return null;
   }	
 	
-  public static void findChildrenWithTag(string name, GameObject current, ArrayList list) {
-	  if (current.tag == name) {
+  public static void findChildrenWithTag(string tag, GameObject current, ArrayList list) {
+	  if (current.tag == tag) {
 	    list.Add(current);
 	  }
 	  
 	  for (int i = 0; i < current.transform.GetChildCount(); i++) {
-	    findChildrenWithTag(name, current.transform.GetChild(i).gameObject, list);
+	    findChildrenWithTag(tag, current.transform.GetChild(i).gameObject, list);
 	  }
   }
   

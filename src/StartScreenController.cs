@@ -28,8 +28,8 @@ public class StartScreenController : MonoBehaviour
 	
 	void Awake()
 	{
-		bool isSoundEnabled = PlayerPrefs.GetInt("sound_enabled", 1) == 0;
-		AudioListener.volume = isSoundEnabled ? 0 : 1;
+		bool isMuted = PlayerPrefs.GetInt("sound_enabled", 1) == 0;
+		AudioListener.volume = isMuted ? 0 : 1;
 	}
 
 	// Use this for initialization
@@ -426,7 +426,7 @@ public class StartScreenController : MonoBehaviour
         if (pauseStatus)
             return;
 		
-		bool isSoundEnabled = PlayerPrefs.GetInt("sound_enabled", 1) == 0;
-		AudioListener.volume = isSoundEnabled ? 0 : 1;
+		bool isMuted = PlayerPrefs.GetInt("sound_enabled", 1) == 0;
+		AudioListener.volume = isMuted ? 0 : 1;
     }
 }

@@ -58,17 +58,17 @@ public class ToolShampoo : ToolImplementation
 		}
 		
 		if (minIndex >= 0 && hair.shampooParticles.Count < 4) {
-			int res = minIndex * hair.lengthOfLineRenderer / 4;
+			int pointIndex = minIndex * hair.lengthOfLineRenderer / 4;
 		
-			if (res < 0) {
-				res = 0;
-			} else if (res > hair.lengthOfLineRenderer - 1) {
-				res = hair.lengthOfLineRenderer - 1;
+			if (pointIndex < 0) {
+				pointIndex = 0;
+			} else if (pointIndex > hair.lengthOfLineRenderer - 1) {
+				pointIndex = hair.lengthOfLineRenderer - 1;
 			}
 			
 			//do not add another thing in this position
 			foreach (ShampooParticle s in hair.shampooParticles) {
-				if (s.pointIndex == res) {
+				if (s.pointIndex == pointIndex) {
 					s.Bounce ();
 					return false;
 				}
@@ -78,7 +78,7 @@ public class ToolShampoo : ToolImplementation
 			bHolder.name = "BubbleHolder";
 			ShampooParticle sPart = bHolder.AddComponent<ShampooParticle> ();
 			sPart.objectToFollow = hair;
-			sPart.pointIndex = res;
+			sPart.pointIndex = pointIndex;
 			
 			hair.shampooParticles.Add (sPart);
 			

@@ -85,7 +85,7 @@ public class ToolShower : ToolImplementation {
 	
 	private void Shower (Vector3 mousePosition, float dt, Hair hair) {
 
-		bool f = false;
+		bool isUnderShower = false;
 		for (int i = 1; i < 4; i++) {
 			Vector2 tempP = hair.customLineRenderer.transform.TransformPoint (hair.p [i]);
 			
@@ -99,11 +99,11 @@ public class ToolShower : ToolImplementation {
 					hair.goDownFramesLeft = 10;
 				}
 				
-				f = true;
+				isUnderShower = true;
 			}
 		}
 		
-		if (f) {
+		if (isUnderShower) {
 			hair.shampooFactor = -0.1f;
 			hair.RemoveShampoo ();
 			hair.UpdateColors ();
@@ -113,10 +113,8 @@ public class ToolShower : ToolImplementation {
 	}
 
 	private bool didHitHead(Vector3 mousePosition) {
-		Vector3 scanStartPoint = mousePosition;
-		
 		Ray ray = new Ray();
-		ray.origin = scanStartPoint;
+		ray.origin = mousePosition;
 		ray.direction = Vector3.down;
 
 		RaycastHit hit;

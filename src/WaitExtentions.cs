@@ -3,9 +3,9 @@ using System.Collections;
 
 public static class WaitExtentions
 {
-	public static void WaitForSecondsAndRun<T>(this T gameObject, float duration, System.Action action) where T: MonoBehaviour
+	public static void WaitForSecondsAndRun<T>(this T behaviour, float duration, System.Action action) where T: MonoBehaviour
 	{
-		gameObject.StartCoroutine(WaitAndRunCoroutine(duration, action));
+		behaviour.StartCoroutine(WaitAndRunCoroutine(duration, action));
 	}
 
 	private static IEnumerator WaitAndRunCoroutine(float duration, System.Action action)
