@@ -59,7 +59,7 @@ namespace Example
             return a;
         }
 
-        // A GUITexture: pos is its centre as a viewport point, size in pixels.
+        // A GUITexture: (vx, vy) is its centre as a viewport point, (w, h) its size in pixels.
         public static GUITexture Gui(this GameObject g, float vx, float vy, float w, float h)
         {
             g.transform.position = new Vector3(vx, vy, 0);

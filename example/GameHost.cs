@@ -203,7 +203,7 @@ namespace Example
             var cam = Camera.main;
             if (cam == null) return null;
             var p = cam.WorldToScreenPoint(world);
-            return p.z <= 0 ? (Vector2?)null : new Vector2(p.x, p.y);
+            return p.z <= 0 ? null : new Vector2(p.x, p.y);
         }
 
         static string Xy(Vector2? p) => p is Vector2 v ? string.Format(CultureInfo.InvariantCulture, "({0:F0},{1:F0})", v.x, v.y) : "(off screen)";
@@ -279,12 +279,12 @@ namespace Example
     // draws (its material's colour, as the last frame left it).
     public class ScreenWatcher : MonoBehaviour
     {
-        static readonly FieldInfo quad = typeof(FullscreenQuad).GetField("m_Material", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo materialField = typeof(FullscreenQuad).GetField("m_Material", BindingFlags.NonPublic | BindingFlags.Static);
         string state = "clear";
 
         void Update()
         {
-            var c = (quad?.GetValue(null) as Material)?.color ?? Color.clear;
+            var c = (materialField?.GetValue(null) as Material)?.color ?? Color.clear;
             string colour = c.r > 0.9f && c.g > 0.9f && c.b > 0.9f ? "white" : c.r < 0.1f && c.g < 0.1f && c.b < 0.1f ? "black" : "colour";
             string now = c.a >= 0.99f ? "covered " + colour : c.a <= 0.02f ? "clear" : state == "clear" || state.StartsWith("covered") ? "fading " + colour : state;
             if (now != state) Engine.Log("screen: " + now);

@@ -85,7 +85,7 @@ namespace Example
                 });
                 frames.Add(f);
             }
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Prefabs.ModelNames.Length; i++)
             {
                 string m = Prefabs.ModelNames[i], cut = m.ToLowerInvariant();
                 Frame("Photo" + m, m, cut + "1", FreemiumState.Free, -2.4f + 2.4f * i, 0.8f, 1.8f);
@@ -223,7 +223,7 @@ namespace Example
             Obj("HatsCollider", holder).At(0, 2.4f, 0).Box(0.7f, 0.3f);
             Obj("NeckCollider", holder).At(0, 1.5f, 0).Box(0.3f, 0.3f);
             var markers = new GameObject[7];
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < markers.Length; i++)
             {
                 markers[i] = Obj("PageMarker" + (i + 1), holder).At(0.24f - 0.08f * i, 1.05f, 1.2f).Look(Gray);
                 markers[i].transform.localScale = new Vector3(0.03f, 0.03f, 1);
@@ -329,8 +329,8 @@ namespace Example
             // the clock on the wall, and the street outside the window that it tints
             var clock = Obj("Clock").At(1.3f, 2.75f, -1f).Look(White);
             var outside = new[] { "OutdoorWalls", "OutsideObjects", "OutsideSign" };
-            var parts = new GameObject[3];
-            for (int i = 0; i < 3; i++) parts[i] = Obj(outside[i]).At(-1.3f + 0.3f * i, 2.6f, -1.2f).Look(White);
+            var parts = new GameObject[outside.Length];
+            for (int i = 0; i < outside.Length; i++) parts[i] = Obj(outside[i]).At(-1.3f + 0.3f * i, 2.6f, -1.2f).Look(White);
             clock.With<Clock>(c =>
             {
                 c.hoursArm = Obj("HoursArm", clock); c.minutesArm = Obj("MinutesArm", clock);

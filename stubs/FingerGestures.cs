@@ -39,11 +39,11 @@ public class FingerGestures : MonoBehaviour
         }
     }
 
-    public static event FingerDownEventHandler OnFingerDown { add { Touch(); fingerDown += value; } remove { fingerDown -= value; } }
-    public static event FingerMoveEventHandler OnFingerMove { add { Touch(); fingerMove += value; } remove { fingerMove -= value; } }
-    public static event FingerUpEventHandler OnFingerUp { add { Touch(); fingerUp += value; } remove { fingerUp -= value; } }
+    public static event FingerDownEventHandler OnFingerDown { add { EnsureInstance(); fingerDown += value; } remove { fingerDown -= value; } }
+    public static event FingerMoveEventHandler OnFingerMove { add { EnsureInstance(); fingerMove += value; } remove { fingerMove -= value; } }
+    public static event FingerUpEventHandler OnFingerUp { add { EnsureInstance(); fingerUp += value; } remove { fingerUp -= value; } }
 
-    static void Touch() { var _ = Instance; }
+    static void EnsureInstance() { var _ = Instance; }
 
     public static Finger GetFinger(int index) => index >= 0 && index < MaxFingers ? fingers[index] : null;
 

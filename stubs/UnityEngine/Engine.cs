@@ -102,8 +102,7 @@ namespace UnityEngine
             foreach (var c in mb.coroutines.ToList())
             {
                 if (c.done || mb.destroyed || !mb.go.activeInHierarchy) continue;
-                object w = c.waiting;
-                bool ready = w switch
+                bool ready = c.waiting switch
                 {
                     WaitForEndOfFrame _ => endOfFrame,
                     WaitForSeconds _ => !endOfFrame && Time.time >= c.resumeAt,
@@ -158,8 +157,7 @@ namespace UnityEngine
                 var ps = m.GetParameters();
                 object[] args = ps.Length == 0 ? null
                     : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-                object r = m.Invoke(mb, args);
-                if (r is IEnumerator e) mb.StartCoroutine(e);
+                if (m.Invoke(mb, args) is IEnumerator e) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException e) { LogException(mb, e.InnerException); }
             catch (Exception e) { LogException(mb, e); }

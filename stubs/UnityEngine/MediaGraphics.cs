@@ -318,7 +318,7 @@ namespace UnityEngine
             return crc ^ 0xFFFFFFFFu;
         }
 
-        static void BigEndian(Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
+        static void WriteBE(Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
         static uint ReadBE(byte[] b, int at) => (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]);
 
         static void Chunk(Stream s, string type, byte[] data)
@@ -326,9 +326,9 @@ namespace UnityEngine
             var buf = new byte[4 + data.Length];
             for (int i = 0; i < 4; i++) buf[i] = (byte)type[i];
             Array.Copy(data, 0, buf, 4, data.Length);
-            BigEndian(s, (uint)data.Length);
+            WriteBE(s, (uint)data.Length);
             s.Write(buf, 0, buf.Length);
-            BigEndian(s, Crc(buf, 0, buf.Length));
+            WriteBE(s, Crc(buf, 0, buf.Length));
         }
 
         // Rows top first (Unity keeps the bottom row first), filter 0, zlib-compressed.
@@ -350,7 +350,7 @@ namespace UnityEngine
             var z = new MemoryStream();
             using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
             var ihdr = new MemoryStream();
-            BigEndian(ihdr, (uint)w); BigEndian(ihdr, (uint)h);
+            WriteBE(ihdr, (uint)w); WriteBE(ihdr, (uint)h);
             ihdr.Write(new byte[] { 8, (byte)(alpha ? 6 : 2), 0, 0, 0 }, 0, 5);
             var o = new MemoryStream();
             o.Write(Signature, 0, 8);
