@@ -20,13 +20,11 @@ public class MeshMerger : MonoBehaviour {
 		int vertexCount = 0;
 		int normalCount = 0;
 		int indexCount = 0;
-		int uvCount = 0;
 
 		foreach (MeshFilter filter in meshFilters) {
 			vertexCount += filter.mesh.vertices.Length;
 			normalCount += filter.mesh.normals.Length;
 			indexCount += filter.mesh.triangles.Length;
-			uvCount += filter.mesh.uv.Length;
 			if (material == null) {
 				material = filter.gameObject.GetComponent<Renderer>().material;
 			}

@@ -39,23 +39,23 @@ public class ToolComb : ToolImplementation {
 			minRange = 0.4f;
 		}
 
-		float minRange2 = minRange;
+		float closestDistance = minRange;
 		int minIndex = -1;
 
 		/*---------------finger distances-----------------------------------*/
-		float[] f = new float[4];
+		float[] fingerDistances = new float[4];
 
 		for (i = 0; i < 4; i++) {
 			float dist = Vector2.Distance (hair.p [i], mousePosition);
 
 			if (dist < minRange) {
-				f [i] = dist;
+				fingerDistances [i] = dist;
 			} else {
-				f [i] = minRange;
+				fingerDistances [i] = minRange;
 			}
 
-			if (dist < minRange2) {
-				minRange2 = dist;
+			if (dist < closestDistance) {
+				closestDistance = dist;
 				minIndex = i;
 			}
 		}
@@ -77,14 +77,14 @@ public class ToolComb : ToolImplementation {
 		//grabbed at the tip: pull the whole strand along
 		if (minIndex == 3 && hair.length > 0.15f) {
 			for (i = 0; i < 3; i++) {
-				f [i] = minRange - i * 0.1f * minRange;
+				fingerDistances [i] = minRange - i * 0.1f * minRange;
 			}
 		}
 
 		hair.wasGrabbedLastFrame = true;
 
 		for (i = 1; i < 4; i++) {
-			hair.p [i] += direction * 3 * (minRange - f [i]);
+			hair.p [i] += direction * 3 * (minRange - fingerDistances [i]);
 		}
 
 		hair.limitLength ();

@@ -316,9 +316,9 @@ public class ToolsTable : MonoBehaviour, IFreemiumStateListener
 
 	private GameObject[] GetMarkersForState(FreemiumState state) {
 		if (state == FreemiumState.Free) {
-			GameObject[] array = new GameObject[paginationMarkers.Length - 2];
-			System.Array.Copy(paginationMarkers, 1, array, 0, array.Length);
-			return array;
+			GameObject[] freeMarkers = new GameObject[paginationMarkers.Length - 2];
+			System.Array.Copy(paginationMarkers, 1, freeMarkers, 0, freeMarkers.Length);
+			return freeMarkers;
 		}
 
 		return paginationMarkers;
